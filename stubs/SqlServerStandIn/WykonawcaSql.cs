@@ -134,10 +134,10 @@ namespace SqlServerStandIn {
             if(Regex.IsMatch(tekst, @"^SET\s", Opcje)) {
                 return new Wynik();
             }
-            m = Regex.Match(tekst, @"^IF\s+EXISTS\s*\(\s*SELECT\s+\*\s+FROM\s+(?:\[?dbo\]?\.)?\[?sysobjects\]?\s+WHERE\s+id\s*=\s*object_id\(\s*N?'(?<n>[^']*)'\s*\)\s+AND\s+OBJECTPROPERTY\s*\(\s*id\s*,\s*N?'(?<w>\w+)'\s*\)\s*=\s*1\s*\)\s*(?<s>.*)$", Opcje);
+            m = Regex.Match(tekst, @"^IF\s+(?<nie>NOT\s+)?EXISTS\s*\(\s*SELECT\s+\*\s+FROM\s+(?:\[?dbo\]?\.)?\[?sysobjects\]?\s+WHERE\s+id\s*=\s*object_id\(\s*N?'(?<n>[^']*)'\s*\)\s+AND\s+OBJECTPROPERTY\s*\(\s*id\s*,\s*N?'(?<w>\w+)'\s*\)\s*=\s*1\s*\)\s*(?<s>.*)$", Opcje);
             if(m.Success) {
                 bool klucz = m.Groups["w"].Value.Equals("IsForeignKey", StringComparison.OrdinalIgnoreCase);
-                if(!CzyObiektIstnieje(Nazwa(m.Groups["n"].Value), klucz ? "trigger" : "table")) {
+                if(CzyObiektIstnieje(Nazwa(m.Groups["n"].Value), klucz ? "trigger" : "table") == m.Groups["nie"].Success) {
                     return new Wynik();
                 }
                 return Wykonaj(m.Groups["s"].Value, parametry);

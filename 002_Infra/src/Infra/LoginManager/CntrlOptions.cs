@@ -58,44 +58,44 @@ namespace Infra.LoginManager
             }
         }
 
-        public ZensaRex.Options.OpcjeKopii DajOpcjeKopii()
+        public Infra.LoginManager.OpcjeKopii DajOpcjeKopii()
         {
-            return ZensaRex.Options.OpcjeKopii.OdczytajOpcjeZBazy(this.baza);
+            return Infra.LoginManager.OpcjeKopii.OdczytajOpcjeZBazy(this.baza);
         }
 
-        public ZensaRex.Options.OpcjeHarmonogramu DajOpcjeHarmonogramu()
+        public Infra.LoginManager.OpcjeHarmonogramu DajOpcjeHarmonogramu()
         {
-            return ZensaRex.Options.OpcjeHarmonogramu.OdczytajOpcjeZBazy(this.baza);
+            return Infra.LoginManager.OpcjeHarmonogramu.OdczytajOpcjeZBazy(this.baza);
         }
 
-        public ZensaRex.Options.OpcjeAktualizacji DajOpcjeAktualizacji()
+        public Infra.LoginManager.OpcjeAktualizacji DajOpcjeAktualizacji()
         {
-            return ZensaRex.Options.OpcjeAktualizacji.OdczytajOpcjeZBazy(this.baza);
+            return Infra.LoginManager.OpcjeAktualizacji.OdczytajOpcjeZBazy(this.baza);
         }
 
-        public ZensaRex.Options.OpcjeCloudBackup DajOpcjeCloudBackup()
+        public Infra.LoginManager.OpcjeCloudBackup DajOpcjeCloudBackup()
         {
-            return ZensaRex.Options.OpcjeCloudBackup.OdczytajOpcjeZBazy(this.baza);
+            return Infra.LoginManager.OpcjeCloudBackup.OdczytajOpcjeZBazy(this.baza);
         }
 
-        public void ZapiszOpcjeKopii(ZensaRex.Options.OpcjeKopii opcje)
+        public void ZapiszOpcjeKopii(Infra.LoginManager.OpcjeKopii opcje)
         {
-            ZensaRex.Options.OpcjeKopii.ZapiszOpcjeDoBazy(opcje, this.baza);
+            Infra.LoginManager.OpcjeKopii.ZapiszOpcjeDoBazy(opcje, this.baza);
         }
 
-        public void ZapiszOpcjeHarmonogramu(ZensaRex.Options.OpcjeHarmonogramu opcje)
+        public void ZapiszOpcjeHarmonogramu(Infra.LoginManager.OpcjeHarmonogramu opcje)
         {
-            ZensaRex.Options.OpcjeHarmonogramu.ZapiszOpcjeDoBazy(opcje, this.baza);
+            Infra.LoginManager.OpcjeHarmonogramu.ZapiszOpcjeDoBazy(opcje, this.baza);
         }
 
-        public void ZapiszOpcjeAktualizacji(ZensaRex.Options.OpcjeAktualizacji opcje)
+        public void ZapiszOpcjeAktualizacji(Infra.LoginManager.OpcjeAktualizacji opcje)
         {
-            ZensaRex.Options.OpcjeAktualizacji.ZapiszOpcjeDoBazy(opcje, this.baza);
+            Infra.LoginManager.OpcjeAktualizacji.ZapiszOpcjeDoBazy(opcje, this.baza);
         }
 
-        public void ZapiszOpcjeCloudBackup(ZensaRex.Options.OpcjeCloudBackup opcje)
+        public void ZapiszOpcjeCloudBackup(Infra.LoginManager.OpcjeCloudBackup opcje)
         {
-            ZensaRex.Options.OpcjeCloudBackup.ZapiszOpcjeDoBazy(opcje, this.baza);
+            Infra.LoginManager.OpcjeCloudBackup.ZapiszOpcjeDoBazy(opcje, this.baza);
         }
 
         public void ZapiszCzySHWSWlaczone(bool CzyWlaczone)
@@ -103,25 +103,25 @@ namespace Infra.LoginManager
             // Invariant culture writes "True" or "False", which is the form CzySHWSWlaczone parses
             // back.
             string wartosc = Convert.ToString(CzyWlaczone, CultureInfo.InvariantCulture);
-            ZensaRex.Options.Options.ZapiszWartoscOpcji(_SHWSGrupa, _SHWSWlaczone, wartosc, this.baza);
+            Infra.LoginManager.Options.ZapiszWartoscOpcji(_SHWSGrupa, _SHWSWlaczone, wartosc, this.baza);
         }
 
         public void ZapiszSHWSPort(string port)
         {
             string wartosc = port;
             // Port and IP are saved as given, without any parsing or validation.
-            ZensaRex.Options.Options.ZapiszWartoscOpcji(_SHWSGrupa, _SHWSPort, wartosc, this.baza);
+            Infra.LoginManager.Options.ZapiszWartoscOpcji(_SHWSGrupa, _SHWSPort, wartosc, this.baza);
         }
 
         public void ZapiszSHWSIP(string ip)
         {
             string wartosc = ip;
-            ZensaRex.Options.Options.ZapiszWartoscOpcji(_SHWSGrupa, _SHWSIP, wartosc, this.baza);
+            Infra.LoginManager.Options.ZapiszWartoscOpcji(_SHWSGrupa, _SHWSIP, wartosc, this.baza);
         }
 
         public bool CzySHWSWlaczone()
         {
-            Dictionary<string, string> opcje = ZensaRex.Options.Options.DajOpcjeZGrupy(_SHWSGrupa, this.baza);
+            Dictionary<string, string> opcje = Infra.LoginManager.Options.DajOpcjeZGrupy(_SHWSGrupa, this.baza);
             // A missing or null entry counts as disabled; a stored value other than "True" or
             // "False" makes Convert.ToBoolean throw a FormatException.
             if (!opcje.ContainsKey(_SHWSWlaczone) || opcje[_SHWSWlaczone] == null)
@@ -133,7 +133,7 @@ namespace Infra.LoginManager
 
         public string DajSHWSIP()
         {
-            Dictionary<string, string> opcje = ZensaRex.Options.Options.DajOpcjeZGrupy(_SHWSGrupa, this.baza);
+            Dictionary<string, string> opcje = Infra.LoginManager.Options.DajOpcjeZGrupy(_SHWSGrupa, this.baza);
             // A missing or null entry comes back as an empty string rather than null.
             if (!opcje.ContainsKey(_SHWSIP) || opcje[_SHWSIP] == null)
             {
@@ -144,7 +144,7 @@ namespace Infra.LoginManager
 
         public string DajSHWSPort()
         {
-            Dictionary<string, string> opcje = ZensaRex.Options.Options.DajOpcjeZGrupy(_SHWSGrupa, this.baza);
+            Dictionary<string, string> opcje = Infra.LoginManager.Options.DajOpcjeZGrupy(_SHWSGrupa, this.baza);
             // A missing or null entry comes back as an empty string; the port is kept as text and
             // never parsed here.
             if (!opcje.ContainsKey(_SHWSPort) || opcje[_SHWSPort] == null)

@@ -5,7 +5,6 @@ using System.Threading;
 
 using Infra.Bazy;
 using Infra.Bezpieczenstwo;
-using Infra.Uzytkownicy;
 
 namespace Infra.LoginManager
 {

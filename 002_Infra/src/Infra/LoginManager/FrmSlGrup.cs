@@ -5,7 +5,6 @@ using System.Data;
 using System.Windows.Forms;
 
 using Infra.Bezpieczenstwo;
-using Infra.Uzytkownicy;
 
 namespace Infra.LoginManager
 {

@@ -1157,7 +1157,7 @@ namespace Infra.LoginManager
       if (txtGrupa.Text == "")
         return;
 
-      if (txtGrupa.Text != numer && zmiana)
+      if (txtGrupa.Text != numerGr && zmiana)
       {
         if (System.Windows.Forms.DialogResult.Yes == Standardy.OknaDialogowe.QuestionSzablon
           ("Uprawnienia grupy zostały zmienione. Zapisać zmiany?", "Uwaga!"))
@@ -1335,7 +1335,7 @@ namespace Infra.LoginManager
 
     private void tabGrupy_Leave(object sender, System.EventArgs e)
     {
-      if (txtGrupa.Text != numer && zmiana)
+      if (txtGrupa.Text != numerGr && zmiana)
       {
         if (System.Windows.Forms.DialogResult.Yes ==
           Standardy.OknaDialogowe.QuestionSzablon

@@ -4,9 +4,7 @@ using System.Data.SqlClient;
 using System.Data;
 using Infra.Bazy;
 using C1.Win.C1FlexGrid;
-using Infra.Standardy.NapisPL;
 using Infra.Standardy;
-using Infra.Standardy.PodajTekst;
 using System.Globalization;
 
 namespace Infra.LoginManager

@@ -770,7 +770,7 @@ namespace Infra.LoginManager
             // The Id is ciphered before the lookup, so equality works only because Cipher gives
             // the same output for the same Id.
             byte[] IdByte = CryptoInit.crypto.Cipher(Encoding.Unicode.GetBytes(Id));
-            DataTable dtPol = baza.PolDajDT_DA("select * from DataBases where Id=@0",
+            DataTable dtPol = baza.PolDajDT_DA("select * from DataBases where Id=@0", "Bazy",
                     Convert.ToBase64String(IdByte),
                     DbType.String, Convert.ToBase64String(IdByte).Length);
             DataRow tabela;

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using Infra.Bazy;
 using Infra.Konwersje;
-using Infra.Uprawnienia;
 
 namespace Infra.LoginManager
 {

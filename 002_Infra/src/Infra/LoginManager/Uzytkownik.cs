@@ -2,8 +2,6 @@ using System;
 using System.Data;
 using System.Windows.Forms;
 using C1.Win.C1FlexGrid;
-using Infra.Kontrolki;
-using Infra.Formularze;
 using System.Text;
 using Infra.Konwersje;
 using System.Globalization;
@@ -102,7 +100,7 @@ namespace Infra.LoginManager
             byte[] tekstDoSzyfr = Encoding.Unicode.GetBytes(login);
             byte[] zaszyfrowany = CryptoInit.crypto.Cipher(tekstDoSzyfr);
 
-            DataTable dane = baza.PolDajDT_DA("select * from Logins where Login=@0", Convert.ToBase64String(zaszyfrowany),
+            DataTable dane = baza.PolDajDT_DA("select * from Logins where Login=@0", "Uzytkownicy", Convert.ToBase64String(zaszyfrowany),
                 DbType.String, Convert.ToBase64String(zaszyfrowany).Length);
 
             DataRow r;

@@ -65,7 +65,7 @@ namespace Infra.LoginManager
         }
         internal DataTable DajUprawnieniaWszystkie()
         {
-            return LoginManager.Uprawnienie.DajUprawnieniaUzytkownika(CryptoInit.upr.Login, baza);
+            return LoginManager.Uprawnienie.DajUprawnieniaUzytkownika(CryptoInit.Permissions.Login, baza);
         }
         /// <summary>
         /// The INFRA login gets the full permission list instead of its own assigned permissions.

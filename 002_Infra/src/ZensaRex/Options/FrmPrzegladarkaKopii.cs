@@ -1,5 +1,4 @@
 using FluentFTP;
-using Infra.Automaty;
 using Infra.Bazy;
 using Infra.Formy;
 using Infra.Kryptografia;
