@@ -23,6 +23,13 @@ namespace Security.Tests {
             return ConnectionString(nazwa);
         }
 
+        /// <summary>A new database holding the empty InfraSecurity schema, as Initializer.RestoreDB leaves it.</summary>
+        public DostepBd NowaBazaUprawnien() {
+            DostepBd baza = FabrykaDostepu.DajDostepBd(NowaBaza());
+            new Infra.LoginManager.Initializer(baza).RestoreDB();
+            return baza;
+        }
+
         public void Dispose() {
             serwer.Zatrzymaj();
         }
