@@ -194,9 +194,7 @@ namespace Security.Tests {
 
         [Fact]
         public void ImportUprawnienZZaszyfrowanegoPliku() {
-            DostepBd baza = serwer.NowaBazaUprawnien();
-            DodajUzytkownika(baza, "ADMIN", "x", "BazaA");
-            new TypUpr("Ogólny").DopiszTypUpr(baza);
+            DostepBd baza = serwer.BazaAdministracji;
             string xml = "<NewDataSet><UprawnieniaFirm><Id>FAKTURY</Id><Opis>Faktury</Opis><Specjalne>False</Specjalne>" +
                 "<DataWaznosci>2030-01-01</DataWaznosci><Nadane>True</Nadane><gNazwa>Sprzedaż</gNazwa><gOpis>Dział sprzedaży</gOpis></UprawnieniaFirm></NewDataSet>";
             string plik = Path.Combine(Pomocnicy.NowyFolder(), "uprawnienia.txt");

@@ -30,6 +30,31 @@ namespace Security.Tests {
             return baza;
         }
 
+        private DostepBd bazaAdministracji;
+
+        /// <summary>
+        /// The one database of the library's dictionaries: their controllers are process-wide
+        /// singletons that keep the database of their first call. It holds one row of each kind.
+        /// </summary>
+        public DostepBd BazaAdministracji {
+            get {
+                if(bazaAdministracji == null) {
+                    DostepBd baza = NowaBazaUprawnien();
+                    Infra.LoginManager.CryptoInit.Permissions = new Infra.Bezpieczenstwo.Uprawnienia("ADMIN");
+                    BazaUprawnienTests.DodajUzytkownika(baza, "ADMIN", "admin", "BazaA");
+                    BazaUprawnienTests.DodajUzytkownika(baza, "JAN", "jan", "BazaA");
+                    new Infra.LoginManager.Baza("BazaB", "Data Source=127.0.0.1;Initial Catalog=BazaB", "Druga").DopiszBaza(baza);
+                    new Infra.LoginManager.TypUpr("Ogólny").DopiszTypUpr(baza);
+                    new Infra.LoginManager.Uprawnienie("KSIEGI", "Księgi", "False", "Ogólny", new DateTime(1, 1, 1)).DopiszUprawnienie(baza);
+                    new Infra.LoginManager.Grupa("Księgowość", "Dział").DopiszGrupa(baza);
+                    new Infra.LoginManager.BackupDataBases("Magazyn", ConnectionString("master"), "Magazyn").DopiszBaza(baza);
+                    Infra.LoginManager.MessageLog.Dopisz("Kopia", "Kopia wykonana", Infra.LoginManager.CntrlMessageLog.TypWpisuInformacja, baza);
+                    bazaAdministracji = baza;
+                }
+                return bazaAdministracji;
+            }
+        }
+
         public void Dispose() {
             serwer.Zatrzymaj();
         }

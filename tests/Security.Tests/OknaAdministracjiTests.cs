@@ -1,0 +1,153 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+using Infra.Bazy;
+using Infra.LoginManager;
+using Xunit;
+
+namespace Security.Tests {
+    /// <summary>The library's dialogs under Xvfb, opened through the public entry points as the example host opens them.</summary>
+    [Collection("sql")]
+    public class OknaAdministracjiTests {
+        private readonly SerwerSql serwer;
+        private readonly DostepBd baza;
+
+        public OknaAdministracjiTests(SerwerSql serwer) {
+            this.serwer = serwer;
+            baza = serwer.BazaAdministracji;
+        }
+
+        [Theory]
+        [InlineData("Użytkownicy", "FrmSlUzytkownikow", "dgUzytkownicy", "JAN")]
+        [InlineData("Grupy", "FrmSlGrup", "dgGrupy", "Księgowość")]
+        [InlineData("Użytkownicy grup", "FrmZarzGrupami", "dgGrupy", "Księgowość")]
+        [InlineData("Uprawnienia", "FrmSlUprawnien", "dgUprawnienia", "KSIEGI")]
+        [InlineData("Typy uprawnień", "FrmSlTypowUpr", "dgTypy", "Ogólny")]
+        [InlineData("Zarządzanie uprawnieniami", "FrmZarzUprawnieniami", "dgUzytkownicy", "JAN")]
+        [InlineData("Bazy danych", "DatabaseDictionaryForm", "dgBazy", "BazaB")]
+        [InlineData("Dostęp do baz", "FrmZarzBazami", "dgUzytkownicy", "JAN")]
+        [InlineData("Bazy do kopii", "FrmBackupDataBases", "dgBazy", "Magazyn")]
+        [InlineData("Dziennik zdarzeń", "FrmMessageLog", "dgDziennik", "Kopia wykonana")]
+        public void SlownikZMenuPrzykladuPokazujeWierszeBazy(string pozycjaMenu, string okno, string siatka, string wartosc) {
+            InfraAdmin.OknoGlowne glowne = new InfraAdmin.OknoGlowne(baza);
+            glowne.Show();
+            glowne.Menu.MenuItems.Cast<MenuItem>().SelectMany(m => m.MenuItems.Cast<MenuItem>()).Single(m => m.Text == pozycjaMenu).PerformClick();
+
+            Form forma = Okna.Otwarte(okno);
+            Assert.NotNull(forma);
+            Assert.True(Okna.Czekaj(() => Okna.Wiersze(Okna.Pole<Control>(forma, siatka)).Any(w => w.Split('|').Contains(wartosc))));
+            forma.Hide();
+            glowne.Dispose();
+        }
+
+        [Fact]
+        public void DostepUzytkownikaZmienionyWFrmZarzBazamiDM() {
+            ZarzBazami zarz = ZarzBazami.DajSlownik(baza, new MainMenu());
+            zarz.PokazSlownik(null);
+            Form lista = Okna.Otwarte("FrmZarzBazami");
+            DataGrid siatka = Okna.Pole<DataGrid>(lista, "dgUzytkownicy");
+            siatka.CurrentRowIndex = Okna.Wiersze(siatka).FindIndex(w => w.StartsWith("JAN|"));
+
+            Okna.PoKolei(() => {
+                Form dm = Okna.Otwarte("FrmZarzBazamiDM");
+                if(dm == null) return false;
+                Okna.Pole<ComboBox>(dm, "cmbBazy").SelectedValue = "BazaB";
+                Okna.Kliknij(dm, "btnOk");
+                return true;
+            });
+            Okna.Kliknij(lista, "btnModyfikuj");
+
+            Assert.Equal("BazaB", Uzytkownik.SzukajUzytkownik("JAN", baza).dataBase);
+            Assert.Contains("JAN|BazaB", Okna.Wiersze(siatka));
+            lista.Hide();
+        }
+
+        [Fact]
+        public void CzlonekDodanyDoGrupyWFrmZarzGrupami() {
+            ZarzGrupami.DajSlownik(baza, new MainMenu()).PokazSlownik(null);
+            Form forma = Okna.Otwarte("FrmZarzGrupami");
+            DataGrid uzytkownicy = Okna.Pole<DataGrid>(forma, "dgUzytkownicy");
+            uzytkownicy.CurrentRowIndex = Okna.Wiersze(uzytkownicy).IndexOf("JAN");
+
+            Okna.Kliknij(forma, "btnDodaj");
+            var komunikaty = Okna.PoKolei();
+            Okna.Kliknij(forma, "btnAktualizuj");
+            Okna.Czekaj(() => komunikaty.Count > 0);
+
+            Assert.Equal(new[] { "JAN" }, Grupa.DajUzytkownikowGrupy("Księgowość", baza).Rows.Cast<DataRow>().Select(r => (string)r["Login"]));
+            forma.Hide();
+        }
+
+        private static Func<bool> WypelnijBazeKopii(string id, string opis, params string[] przyciski) {
+            return () => {
+                Form dm = Okna.Otwarte("FrmBackupDataBasesDM");
+                if(dm == null) return false;
+                if(id != null) Okna.Pole<TextBox>(dm, "txtId").Text = id;
+                Okna.Pole<TextBox>(dm, "txtDescription").Text = opis;
+                foreach(string p in przyciski) Okna.Kliknij(dm, p);
+                return true;
+            };
+        }
+
+        [Fact]
+        public void BazaKopiiDodanaIZmienionaWFrmBackupDataBasesDM() {
+            CntrlBackupDataBases cntrl = CntrlBackupDataBases.DajSlownik(baza, new MainMenu());
+            Okna.PoKolei(() => {
+                Form dm = Okna.Otwarte("FrmBackupDataBasesDM");
+                if(dm == null) return false;
+                Okna.Pole<TextBox>(dm, "txtConStr").Text = serwer.ConnectionString("master");
+                return true;
+            }, WypelnijBazeKopii("Archiwum", "Archiwum firmy", "btnTest", "button1"));
+            cntrl.DodajBaza();
+            Assert.Equal("Archiwum firmy", BackupDataBases.SzukajBaza("Archiwum", baza).description);
+            Assert.Equal(serwer.ConnectionString("master"), BackupDataBases.SzukajBaza("Archiwum", baza).connectionString);
+
+            Okna.PoKolei(WypelnijBazeKopii(null, "Archiwum 2", "button1"));
+            cntrl.ModyfikujBaza("Archiwum");
+            Assert.Equal("Archiwum 2", BackupDataBases.SzukajBaza("Archiwum", baza).description);
+        }
+
+        [Fact]
+        public void PustyIdentyfikatorWFrmBackupDataBasesDMOdrzucony() {
+            CntrlBackupDataBases cntrl = CntrlBackupDataBases.DajSlownik(baza, new MainMenu());
+            int przed = BackupDataBases.DajBazaWszystkie(baza).Rows.Count;
+            var komunikaty = Okna.PoKolei(() => {
+                Form dm = Okna.Otwarte("FrmBackupDataBasesDM");
+                if(dm == null) return false;
+                Okna.Pole<TextBox>(dm, "txtConStr").Text = serwer.ConnectionString("master");
+                return true;
+            }, WypelnijBazeKopii("", "Bez identyfikatora", "btnTest", "button1"), WypelnijBazeKopii(null, "", "button2"));
+
+            cntrl.DodajBaza();
+
+            Assert.Contains(komunikaty, k => k.Contains("Identyfikator jest wymagane"));
+            Assert.Equal(przed, BackupDataBases.DajBazaWszystkie(baza).Rows.Count);
+        }
+
+        [Fact]
+        public void OpcjeZapisaneWFrmOptionsBezStronyBezLicencji() {
+            CntrlOptions cntrl = CntrlOptions.DajSlownik(baza);
+            cntrl.ZapiszOpcjeHarmonogramu(new OpcjeHarmonogramu { HarmonogramKopiiCzestotliwosc = "{01:00}|1" });
+            Okna.PoKolei(() => {
+                Form frm = Okna.Otwarte("FrmOptions");
+                if(frm == null) return false;
+                Okna.Pole<NumericUpDown>(frm, "numIleDni").Value = 30;
+                Okna.Pole<CheckBox[]>(frm, "chkDniKopii")[6].Checked = true;
+                Okna.Pole<CheckBox>(frm, "chkSHWSWlaczone").Checked = true;
+                Okna.Pole<TextBox>(frm, "txtSHWSIP").Text = "127.0.0.1";
+                Okna.Pole<TextBox>(frm, "txtSHWSPort").Text = "18080";
+                Okna.Kliknij(frm, "btnOK");
+                return true;
+            });
+
+            Assert.True(cntrl.PokazSlownik(false, false, true, null, null, null));
+
+            Assert.Equal(30, cntrl.DajOpcjeKopii().IleDniPrzechowywacKopieZwykle);
+            Assert.True(cntrl.CzySHWSWlaczone());
+            Assert.Equal("127.0.0.1", cntrl.DajSHWSIP());
+            Assert.Equal("18080", cntrl.DajSHWSPort());
+            Assert.Equal("{01:00}|1", cntrl.DajOpcjeHarmonogramu().HarmonogramKopiiCzestotliwosc);
+        }
+    }
+}
