@@ -1,9 +1,7 @@
 using EUslugiSvc;
-using InfraLib;
 using ZensaRex;
 using LoginManagerService.EUslugiSvc;
 using LoginManagerServiceContracts;
-using LoginManagerWebServerContracts.Requests;
 using System.Data.SqlClient;
 using System.Net.NetworkInformation;
 using System.ServiceModel;

@@ -1,5 +1,4 @@
 using Infra.Bezpieczenstwo;
-using Infra.Wyjatki;
 using InfraAktualizacjaContracts;
 using System;
 using System.ComponentModel;

@@ -875,7 +875,7 @@ namespace LoginManagerService.Aktualizacje
         {
             // A new download is refused while another is in progress or while an install runs. The
             // install flag is cleared in ZainstalujAktualizacje's finally block.
-            return (DajStanPobieraniaWersji().Status != StatusPobierania.PobieranieWTrakcieTrwania && !trwaInstalacjaWersji);
+            return (DajStanPobieraniaWersji().Status != StatusPobierania.Pobieranie && !trwaInstalacjaWersji);
         }
 
         public void WykonajCzynnosciKonserwacyjne()

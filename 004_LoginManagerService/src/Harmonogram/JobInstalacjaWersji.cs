@@ -6,6 +6,7 @@ using Quartz;
 using Quartz.Impl.Triggers;
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 
 namespace LoginManagerService.Harmonogram
 {
@@ -28,7 +29,7 @@ namespace LoginManagerService.Harmonogram
         /// Wykonuje zadanie harmonogramu systemu.
         /// </summary>
         /// <param name="context">Kontekst zadana harmonogramu.</param>
-        public void Execute(IJobExecutionContext context)
+        public Task Execute(IJobExecutionContext context)
         {
             // Any exception, including those from the option and licence checks, counts as a
             // failed attempt and may schedule a retry.
@@ -37,7 +38,7 @@ namespace LoginManagerService.Harmonogram
                 //Sprawdzenie, czy automatyczna instalacja jest włączona
                 if (!MenedzerWersji.Instancja.CzyAutomatycznaInstalacjaWersjiWlaczona())
                 {
-                    return;
+                    return Task.CompletedTask;
                 }
 
                 //Sprawdzenie, czy oczekuje nowa wersja do zainstalowania
@@ -45,7 +46,7 @@ namespace LoginManagerService.Harmonogram
                 // No pending version is a normal outcome and is not retried.
                 if (daneWersji == null)
                 {
-                    return;
+                    return Task.CompletedTask;
                 }
 
                 //Sprawdzenie licencji na instalację wersji
@@ -53,7 +54,7 @@ namespace LoginManagerService.Harmonogram
                 {
                     // A missing licence returns without throwing, so it is not retried.
                     Log.Instancja.LogujBlad("Aktualizacja", "Instalacja aktualizacji wymaga posiadania aktywnej Umowy o Konserwacje Oprogramowania");
-                    return;
+                    return Task.CompletedTask;
                 }
 
                 Log.Instancja.LogujInformacje("Aktualizacja", "Rozpoczęcie automatycznej instalacji nowej wersji systemu");
@@ -107,14 +108,15 @@ namespace LoginManagerService.Harmonogram
                         RepeatCount = 0,
                         JobKey = context.JobDetail.Key,
                         StartTimeUtc = DateTimeOffset.Now.AddMinutes(15),
-                        JobDataMap = new JobDataMap(new Dictionary<string, object>() { { JobDetailIloscProb, iloscProbPozostala } })
+                        JobDataMap = new JobDataMap((IDictionary<string, object>)new Dictionary<string, object>() { { JobDetailIloscProb, iloscProbPozostala } })
                     };
 
                     // A one-shot trigger for the same job, 15 minutes later, carrying the count
                     // decreased by one. For example, 3 becomes 2 after the first failure.
-                    context.Scheduler.ScheduleJob(retryTrigger);
+                    context.Scheduler.ScheduleJob(retryTrigger).GetAwaiter().GetResult();
                 }
             }
+            return Task.CompletedTask;
         }
     }
 }

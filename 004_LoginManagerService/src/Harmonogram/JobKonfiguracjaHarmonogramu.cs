@@ -1,4 +1,5 @@
 using Quartz;
+using System.Threading.Tasks;
 
 namespace LoginManagerService.Harmonogram
 {
@@ -11,14 +12,15 @@ namespace LoginManagerService.Harmonogram
     {
         internal const string DaneNumerProby = "NumerProbyKonfiguracji";
 
-        public void Execute(IJobExecutionContext context)
+        public Task Execute(IJobExecutionContext context)
         {
             int numerProby = 1;
             if(context.Trigger.JobDataMap != null && context.Trigger.JobDataMap.ContainsKey(DaneNumerProby))
             {
                 numerProby = context.Trigger.JobDataMap.GetIntValue(DaneNumerProby);
             }
-            MenedzerHarmonogram.Instancja.SprobujUstawicHarmonogramyZBazy(numerProby);            
+            MenedzerHarmonogram.Instancja.SprobujUstawicHarmonogramyZBazy(numerProby);
+            return Task.CompletedTask;
         }
     }
 }

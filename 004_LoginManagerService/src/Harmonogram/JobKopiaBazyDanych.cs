@@ -6,6 +6,7 @@ using Quartz.Impl.Triggers;
 using Quartz.Util;
 using System;
 using System.Text;
+using System.Threading.Tasks;
 
 namespace LoginManagerService.Harmonogram
 {
@@ -23,16 +24,16 @@ namespace LoginManagerService.Harmonogram
         /// Wykonuje kopie bazy danych
         /// </summary>
         /// <param name="context"></param>
-        public void Execute(IJobExecutionContext context)
+        public Task Execute(IJobExecutionContext context)
         {
             try
             {
                 if (!MenedzerKopii.Instancja.CzyKopieWlaczone())
-                    return;
+                    return Task.CompletedTask;
                 if (!MenedzerLicencji.Instanacja(LoginManagerService._baza).CzyDostepneKopiaZHarmonogramu())
                 {
                     Log.Instancja.LogujBlad("Konserwacja", "Wykonanie kopii baz danych z harmonogramu wymaga posiadania aktywnej Umowy o Konserwacje Oprogramowania");
-                    return;
+                    return Task.CompletedTask;
                 }
 
                 Log.Instancja.LogujInformacje("Konserwacja", "Rozpoczęcie wykonywania kopii bazy danych");
@@ -100,15 +101,16 @@ namespace LoginManagerService.Harmonogram
                         RepeatCount = 0,
                         JobKey = context.JobDetail.Key,
                         StartTimeUtc = DateTimeOffset.Now.AddMinutes(15),
-                        JobDataMap = new JobDataMap(new System.Collections.Generic.Dictionary<string, object>()
+                        JobDataMap = new JobDataMap((System.Collections.Generic.IDictionary<string, object>)new System.Collections.Generic.Dictionary<string, object>()
                         {
                             { JobDetailIloscProb, iloscPonowien }
                         })
                     };
 
-                    context.Scheduler.ScheduleJob(jobRetryTrigger);
+                    context.Scheduler.ScheduleJob(jobRetryTrigger).GetAwaiter().GetResult();
                 }
             }
+            return Task.CompletedTask;
         }
     }
 }

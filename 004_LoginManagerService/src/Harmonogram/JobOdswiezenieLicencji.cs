@@ -4,6 +4,7 @@ using LoginManagerService.ObslugaLicencji;
 using Quartz;
 using Quartz.Impl.Triggers;
 using System;
+using System.Threading.Tasks;
 
 namespace LoginManagerService.Harmonogram
 {
@@ -16,7 +17,7 @@ namespace LoginManagerService.Harmonogram
         /// Wykonuje zadanie harmonogramu systemu.
         /// </summary>
         /// <param name="context">Kontekst zadana harmonogramu.</param>
-        public void Execute(IJobExecutionContext context)
+        public Task Execute(IJobExecutionContext context)
         {
             // Each licence file is refreshed in its own try block, so a failure in one does not
             // skip the others.
@@ -74,6 +75,7 @@ namespace LoginManagerService.Harmonogram
             {
                 Log.Instancja.LogujBlad("Konserwacja", "Wystąpił błąd w funkcji odswieżania licencji aktualizacji: " + exc.Message);
             }
+            return Task.CompletedTask;
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using LoginManagerService.Aktualizacje;
 using LoginManagerService.ObslugaLicencji;
 using Quartz;
+using System.Threading.Tasks;
 
 namespace LoginManagerService.Harmonogram
 {
@@ -11,7 +12,7 @@ namespace LoginManagerService.Harmonogram
     /// </summary>
     public class JobSprawdzAktualizacjeSystemu : IJob
     {
-        public void Execute(IJobExecutionContext context)
+        public Task Execute(IJobExecutionContext context)
         {
             try
             {
@@ -59,6 +60,7 @@ namespace LoginManagerService.Harmonogram
                 Log.Instancja.LogujBlad(MenedzerHarmonogram.GrupaLogKonserwacja, "Wystąpił błąd w funkcji pobierania wersji systemu: " + blad.Message);
                 throw new JobExecutionException(blad);
             }
+            return Task.CompletedTask;
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using Quartz;
+using System.Threading.Tasks;
 
 namespace LoginManagerService.Harmonogram
 {
@@ -11,7 +12,7 @@ namespace LoginManagerService.Harmonogram
     {
         internal const string DaneNumerProby = "NumerProbySHWS";
 
-        public void Execute(IJobExecutionContext context)
+        public Task Execute(IJobExecutionContext context)
         {
             int numerProby = 1;
             if (context.Trigger.JobDataMap != null && context.Trigger.JobDataMap.ContainsKey(DaneNumerProby))
@@ -19,6 +20,7 @@ namespace LoginManagerService.Harmonogram
                 numerProby = context.Trigger.JobDataMap.GetIntValue(DaneNumerProby);
             }
             MenedzerHarmonogram.Instancja.SprobujUruchomicSHWS(numerProby);
+            return Task.CompletedTask;
         }
     }
 }

@@ -95,33 +95,33 @@ namespace LoginManagerService.Harmonogram
                 // ZatrzymajHarmonogram cleared the field.
                 if (scheduler != null) return;
 
-                IScheduler sch = StdSchedulerFactory.GetDefaultScheduler();
-                sch.Start();
+                IScheduler sch = StdSchedulerFactory.GetDefaultScheduler().GetAwaiter().GetResult();
+                sch.Start().GetAwaiter().GetResult();
 
                 //ustawienie jobów i schedulerów - stałe, nie odczytywane z bazy danych              
                 //czyszczenie wersji - konserwacja - o 14
                 IJobDetail jobKonserwacjaWersji = JobBuilder.Create<JobKonserwacjaWersji>().WithIdentity("CzyszczenieWersji").Build();
                 // Non-durable jobs are added with storeNonDurableWhileAwaitingScheduling so Quartz
                 // accepts them before their triggers exist.
-                sch.AddJob(jobKonserwacjaWersji, false, true);
+                sch.AddJob(jobKonserwacjaWersji, false, true).GetAwaiter().GetResult();
                 ITrigger triggerKonserwacjaWersji = TriggerBuilder.Create().WithIdentity("triggerKonserwacjaWersji").ForJob(jobKonserwacjaWersji).WithSchedule(CronScheduleBuilder.DailyAtHourAndMinute(14, 0)).Build();
                 ZarejestrujTrigger(sch, triggerKonserwacjaWersji);
 
                 //czyszczenie kopii - konserwacja - o 15
                 IJobDetail jobKonserwacjaKopii = JobBuilder.Create<JobKonserwacjaKopii>().WithIdentity("CzyszczenieKopii").Build();
-                sch.AddJob(jobKonserwacjaKopii, false, true);
+                sch.AddJob(jobKonserwacjaKopii, false, true).GetAwaiter().GetResult();
                 ITrigger triggerKonserwacjaKopii = TriggerBuilder.Create().WithIdentity("triggerKonserwacjaKopii").ForJob(jobKonserwacjaKopii).WithSchedule(CronScheduleBuilder.DailyAtHourAndMinute(15, 0)).Build();
                 ZarejestrujTrigger(sch, triggerKonserwacjaKopii);
 
                 //sprawdzanie i pobieranie aktualizacji - co 30 min
                 IJobDetail jobSprawdzAktualizacje = JobBuilder.Create<JobSprawdzAktualizacjeSystemu>().WithIdentity("AktualizacjeSystemu").Build();
-                sch.AddJob(jobSprawdzAktualizacje, false, true);
+                sch.AddJob(jobSprawdzAktualizacje, false, true).GetAwaiter().GetResult();
                 ITrigger triggerAktualizacjeSystemu = TriggerBuilder.Create().WithIdentity("triggerAktualizacjeSystemu").ForJob(jobSprawdzAktualizacje).WithSchedule(SimpleScheduleBuilder.RepeatMinutelyForever(30)).Build();
                 ZarejestrujTrigger(sch, triggerAktualizacjeSystemu);
 
                 // odswiezanie licencji - codziennie o 13:00
                 IJobDetail jobOdswiezLicencje = JobBuilder.Create<JobOdswiezenieLicencji>().WithIdentity("OdswiezenieLicencji").Build();
-                sch.AddJob(jobOdswiezLicencje, false, true);
+                sch.AddJob(jobOdswiezLicencje, false, true).GetAwaiter().GetResult();
                 ITrigger triggerOdswiezLicencje = TriggerBuilder.Create().WithIdentity("triggerOdswiezenieLicencji").ForJob(jobOdswiezLicencje).WithSchedule(CronScheduleBuilder.DailyAtHourAndMinute(13, 0)).Build();
                 ZarejestrujTrigger(sch, triggerOdswiezLicencje);
 
@@ -129,11 +129,11 @@ namespace LoginManagerService.Harmonogram
                 IJobDetail jobKonfiguracjaHarmonogramu = JobBuilder.Create<JobKonfiguracjaHarmonogramu>().WithIdentity(JobKonfiguracjaHarmonogramuKlucz).StoreDurably().Build();
                 // Durable jobs with no trigger of their own; triggers for them are added only when
                 // a retry is planned.
-                sch.AddJob(jobKonfiguracjaHarmonogramu, true, true);
+                sch.AddJob(jobKonfiguracjaHarmonogramu, true, true).GetAwaiter().GetResult();
 
                 // uruchomienie SHWS
                 IJobDetail jobUruchomienieSHWS = JobBuilder.Create<JobUruchomienieSHWS>().WithIdentity(JobUruchomienieSHWSKlucz).StoreDurably().Build();
-                sch.AddJob(jobUruchomienieSHWS, true, true);
+                sch.AddJob(jobUruchomienieSHWS, true, true).GetAwaiter().GetResult();
 
                 scheduler = sch;
             }
@@ -146,10 +146,10 @@ namespace LoginManagerService.Harmonogram
         private static void ZarejestrujTrigger(IScheduler scheduler, ITrigger trigger)
         {
             DateTimeOffset? czas = null;
-            if (scheduler.CheckExists(trigger.Key))
-                czas = scheduler.RescheduleJob(trigger.Key, trigger);
+            if (scheduler.CheckExists(trigger.Key).GetAwaiter().GetResult())
+                czas = scheduler.RescheduleJob(trigger.Key, trigger).GetAwaiter().GetResult();
             if (czas == null)
-                scheduler.ScheduleJob(trigger);
+                scheduler.ScheduleJob(trigger).GetAwaiter().GetResult();
         }
 
         public void ZatrzymajHarmonogram()
@@ -166,7 +166,7 @@ namespace LoginManagerService.Harmonogram
                 shwsSkonfigurowany = false;
             }
             if (sch != null)
-                sch.Shutdown(waitForJobsToComplete: true);
+                sch.Shutdown(waitForJobsToComplete: true).GetAwaiter().GetResult();
         }
 
         public bool CzyHarmonogramKopiiZdefiniowany()
@@ -286,7 +286,7 @@ namespace LoginManagerService.Harmonogram
                 //logujemy pierwsze trzy wystąpienia i kolejne co 4 wystąpienie - żeby nie zaśmiecać logów
                 bool logujError = numerProby <= MaxBledowUruchomieniaSHWS || numerProby % 4 == 0;
 
-                LogAwaryjny.Loguj(GrupaLogKonserwacja, info, EventLogEntryType.Error, czyLogowacDoDzienika: logujError);
+                LogAwaryjny.Loguj(GrupaLogKonserwacja, info, EventLogEntryType.Error, czyDoDziennikaZdarzen: logujError);
 
                 // The next attempt number travels in the trigger's job data so the job can pass it
                 // back here.
@@ -363,9 +363,9 @@ namespace LoginManagerService.Harmonogram
             try
             {
                 TriggerKey klucz = new TriggerKey(TriggerKonfiguracjaHarmonogramu);
-                if (scheduler.CheckExists(klucz))
+                if (scheduler.CheckExists(klucz).GetAwaiter().GetResult())
                 {
-                    scheduler.UnscheduleJob(klucz);
+                    scheduler.UnscheduleJob(klucz).GetAwaiter().GetResult();
                 }
             }
             catch
@@ -378,7 +378,7 @@ namespace LoginManagerService.Harmonogram
             string wynik;
             try
             {
-                ITrigger trigger = scheduler.GetTrigger(klucz);
+                ITrigger trigger = scheduler.GetTrigger(klucz).GetAwaiter().GetResult();
                 if (trigger == null)
                 {
                     wynik = string.Format("[{0}: BRAK TRIGGERA]", klucz.Name);
@@ -418,7 +418,7 @@ namespace LoginManagerService.Harmonogram
                 string czestotliwosc = DajWyrazenieCron(opcjeHarmonogramu.HarmonogramKopiiCzestotliwosc);
 
                 // The job is created only once; later calls only replace its trigger.
-                IJobDetail jobBackup = scheduler.GetJobDetail(new JobKey(JobKopiaBazDancyh));
+                IJobDetail jobBackup = scheduler.GetJobDetail(new JobKey(JobKopiaBazDancyh)).GetAwaiter().GetResult();
 
                 //nie mamy jeszcze joba backupu
                 if (jobBackup == null)
@@ -428,7 +428,7 @@ namespace LoginManagerService.Harmonogram
                    .WithIdentity(JobKopiaBazDancyh)
                    .StoreDurably()
                    .Build();
-                    scheduler.AddJob(jobBackup, replace: true, storeNonDurableWhileAwaitingScheduling: true);
+                    scheduler.AddJob(jobBackup, replace: true, storeNonDurableWhileAwaitingScheduling: true).GetAwaiter().GetResult();
                 }
 
                 TriggerBuilder triggerBackupBuilder = TriggerBuilder.Create().WithIdentity(TriggerKopiaBazDanych).ForJob(jobBackup);
@@ -462,7 +462,7 @@ namespace LoginManagerService.Harmonogram
                 OpcjeAktualizacji opcjeAktualizacji = OpcjeAktualizacji.OdczytajOpcjeZBazy(baza);
                 string czestotliwosc = DajWyrazenieCron(opcjeAktualizacji.HarmonogramAutoInstalacjiCzestotliwosc);
 
-                IJobDetail jobAktualizacje = scheduler.GetJobDetail(new JobKey(JobAutoInstalacjaWersji));
+                IJobDetail jobAktualizacje = scheduler.GetJobDetail(new JobKey(JobAutoInstalacjaWersji)).GetAwaiter().GetResult();
 
                 //nie mamy jeszcze joba aktualizacji
                 if (jobAktualizacje == null)
@@ -472,7 +472,7 @@ namespace LoginManagerService.Harmonogram
                         .WithIdentity(JobAutoInstalacjaWersji)
                         .StoreDurably()
                         .Build();
-                    scheduler.AddJob(jobAktualizacje, replace: true, storeNonDurableWhileAwaitingScheduling: true);
+                    scheduler.AddJob(jobAktualizacje, replace: true, storeNonDurableWhileAwaitingScheduling: true).GetAwaiter().GetResult();
                 }
 
                 TriggerBuilder triggerAktualizacjeBackupBuilder = TriggerBuilder.Create().WithIdentity(TriggerAutoInstalacjaWersji).ForJob(jobAktualizacje);
@@ -592,7 +592,7 @@ namespace LoginManagerService.Harmonogram
                 if (!CntrlOptions.DajSlownik(baza).CzySHWSWlaczone())
                 {
                     ZakonczKonfiguracjeSHWS();
-                    LogAwaryjny.Loguj(SelfHostedWebServer.MenedzerSHWebServer.SHWSLogGroup, "Wewnętrzny serwer WWW jest wyłączony w opcjach - nie uruchamiam go.", EventLogEntryType.Information, czyLogowacDoDzienika: false);
+                    LogAwaryjny.Loguj(SelfHostedWebServer.MenedzerSHWebServer.SHWSLogGroup, "Wewnętrzny serwer WWW jest wyłączony w opcjach - nie uruchamiam go.", EventLogEntryType.Information, czyDoDziennikaZdarzen: false);
                     return;
                 }
 
@@ -621,7 +621,7 @@ namespace LoginManagerService.Harmonogram
                 //logujemy pierwsze trzy wystąpienia i kolejne co 4 wystąpienie - żeby nie zaśmiecać logów
                 bool logujError = numerProby <= MaxBledowUruchomieniaSHWS || numerProby % 4 == 0;
 
-                LogAwaryjny.Loguj(SelfHostedWebServer.MenedzerSHWebServer.SHWSLogGroup, info, EventLogEntryType.Error, czyLogowacDoDzienika: logujError);
+                LogAwaryjny.Loguj(SelfHostedWebServer.MenedzerSHWebServer.SHWSLogGroup, info, EventLogEntryType.Error, czyDoDziennikaZdarzen: logujError);
 
                 ZaplanujPonownaProbeSHWS(numerProby + 1, opoznienie);
             }
@@ -684,9 +684,9 @@ namespace LoginManagerService.Harmonogram
                     }
 
                     TriggerKey klucz = new TriggerKey(TriggerUruchomienieSHWS);
-                    if (scheduler.CheckExists(klucz))
+                    if (scheduler.CheckExists(klucz).GetAwaiter().GetResult())
                     {
-                        scheduler.UnscheduleJob(klucz);
+                        scheduler.UnscheduleJob(klucz).GetAwaiter().GetResult();
                     }
                 }
             }

@@ -1,5 +1,6 @@
 using System;
 using Quartz;
+using System.Threading.Tasks;
 
 namespace LoginManagerService.Harmonogram
 {
@@ -9,7 +10,7 @@ namespace LoginManagerService.Harmonogram
     /// </summary>
     public class JobKonserwacjaKopii : IJob
     {
-        public void Execute(IJobExecutionContext context)
+        public Task Execute(IJobExecutionContext context)
         {
             try
             {                
@@ -21,6 +22,7 @@ namespace LoginManagerService.Harmonogram
                 Log.Instancja.LogujBlad(MenedzerHarmonogram.GrupaLogKonserwacja, "Wystąpił błąd w funkcji konserwacji kopii baz danych: " + blad.Message);
                 throw new JobExecutionException(blad);
             }
+            return Task.CompletedTask;
         }
     }
     /// <summary>
@@ -29,7 +31,7 @@ namespace LoginManagerService.Harmonogram
     /// </summary>
     public class JobKonserwacjaWersji : IJob
     {
-        public void Execute(IJobExecutionContext context)
+        public Task Execute(IJobExecutionContext context)
         {
             try
             {
@@ -41,6 +43,7 @@ namespace LoginManagerService.Harmonogram
                 Log.Instancja.LogujBlad(MenedzerHarmonogram.GrupaLogKonserwacja, "Wystąpił błąd w funkcji konserwacji wersji systemu: " + blad.Message);
                 throw new JobExecutionException(blad);
             }
+            return Task.CompletedTask;
         }
     }
 }

@@ -765,7 +765,7 @@ namespace LoginManagerService.ObslugaBaz
                 // afterwards.
                 bibliotekaAktualizacji = menedzerWersji.DajObslugeBibliotekiAktualizacji(wersja);
                 bibliotekaAktualizacji.ZaladujBibliotekeWNowymAppDomain();
-                Infra.Narzedzia.InfraAktualizacjaContracts.IInfraAktualizacja biblioteka = bibliotekaAktualizacji.ObiektAktualizacji;
+                InfraAktualizacjaContracts.IAktualizacjaSystemu biblioteka = bibliotekaAktualizacji.ObiektAktualizacji;
             }
             finally
             {

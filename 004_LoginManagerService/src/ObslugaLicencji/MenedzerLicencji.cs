@@ -14,7 +14,6 @@ using System.Xml;
 
 using Infra;
 using Infra.Bazy;
-using Infra.Bazy.Konektory;
 using Infra.Obliczenia;
 
 using ZensaRex.Licencje;
@@ -23,7 +22,7 @@ using LoginManagerService.XML;
 using LoginManagerService.XML.LicencjaInfra_1_0;
 using LoginManagerService.XML.LicencjaUKO_1_0;
 using LoginManagerService.XML.LicencjaAktualizacje_1_0;
-using LoginManagerService.WSInfraLicencje;
+using WSInfraLicencje;
 
 using LicencjeManager = ZensaRex.Licencje.Licencje;
 

@@ -2,7 +2,6 @@ using LoginManagerService.XML.LicencjaInfra_1_0;
 using System.Xml.Serialization;
 using System.Security.Cryptography.Xml;
 using System.Security.Cryptography.X509Certificates;
-using LoginManagerService.Narzedzia;
 using InfraLauncherContracts;
 
 namespace LoginManagerService.ObslugaLicencji {

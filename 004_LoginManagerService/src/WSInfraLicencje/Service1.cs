@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Runtime.Serialization;
 using System.ServiceModel;
 using System.ServiceProcess;
-using InfraLib;
 using System.IO.Compression;
 using ZensaRex;
 using WSInfraLicencje;
@@ -18,7 +17,6 @@ using InfraAktualizacjaContracts;
 using ICSharpCode.SharpZipLib.Zip;
 using FluentFTP;
 using System.Configuration.Install;
-using LoginManagerWebServerContracts.Responses;
 
 namespace WSInfraLicencje
 {

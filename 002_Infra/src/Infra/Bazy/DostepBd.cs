@@ -7,14 +7,27 @@ namespace Infra.Bazy
     /// <summary>
     /// Dostęp do jednej bazy danych wskazanej connection stringiem. Między OtworzPolaczenie i
     /// ZamknijPolaczenie każde wywołanie Pol* używa tego samego połączenia (i otwartej transakcji);
-    /// poza nimi każde wywołanie otwiera i zamyka własne połączenie. Parametry podaje się płaską
-    /// listą trójek (wartość, DbType, rozmiar), wiązanych kolejno z @0, @1, ...
+    /// poza nimi każde wywołanie otwiera i zamyka własne połączenie. Otwarte połączenie należy do
+    /// wątku, który je otworzył, więc jeden obiekt może służyć wielu wątkom. Parametry podaje się
+    /// płaską listą trójek (wartość, DbType, rozmiar), wiązanych kolejno z @0, @1, ...
     /// </summary>
     public abstract class DostepBd
     {
         private readonly string connectionString;
-        private DbConnection polaczenie;
-        private DbTransaction transakcja;
+        private readonly System.Threading.ThreadLocal<DbConnection> polaczenieWatku = new System.Threading.ThreadLocal<DbConnection>();
+        private readonly System.Threading.ThreadLocal<DbTransaction> transakcjaWatku = new System.Threading.ThreadLocal<DbTransaction>();
+
+        private DbConnection polaczenie
+        {
+            get { return this.polaczenieWatku.Value; }
+            set { this.polaczenieWatku.Value = value; }
+        }
+
+        private DbTransaction transakcja
+        {
+            get { return this.transakcjaWatku.Value; }
+            set { this.transakcjaWatku.Value = value; }
+        }
 
         protected DostepBd(string connectionString)
         {
