@@ -4,12 +4,13 @@ using SqlServerStandIn;
 using Xunit;
 
 namespace Security.Tests {
-    /// <summary>One SQL Server stand-in for all tests; each test takes a new database.</summary>
+    /// <summary>One SQL Server stand-in for all tests, on the port App.config names; each test takes a new database.</summary>
     public class SerwerSql : IDisposable {
+        public const int Port = 14340;
         private readonly SerwerTds serwer;
 
         public SerwerSql() {
-            serwer = new SerwerTds(0, Pomocnicy.NowyFolder());
+            serwer = new SerwerTds(Port, Pomocnicy.NowyFolder());
             serwer.Uruchom();
         }
 

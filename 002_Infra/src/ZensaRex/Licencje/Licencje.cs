@@ -27,11 +27,11 @@ namespace ZensaRex.Licencje
                 rodzaj, DbType.AnsiString, rodzaj.Length, tekst, DbType.AnsiString, -1);
         }
 
-        /// <summary>Tekst licencji danego rodzaju albo null, gdy jej nie zapisano.</summary>
+        /// <summary>Tekst licencji danego rodzaju albo "", gdy jej nie zapisano.</summary>
         public static string OdczytajLicencje(DostepBd baza, string rodzaj)
         {
             DataTable dt = baza.PolDajDT_DA("select Tekst from Licencje where Rodzaj=@0", "Licencje", rodzaj, DbType.AnsiString, rodzaj.Length);
-            return dt.Rows.Count == 0 ? null : (string)dt.Rows[0][0];
+            return dt.Rows.Count == 0 ? "" : (string)dt.Rows[0][0];
         }
     }
 }
