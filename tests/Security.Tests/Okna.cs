@@ -42,6 +42,27 @@ namespace Security.Tests {
             return Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == typ && f.Visible);
         }
 
+        /// <summary>
+        /// Disposes every form of the library's dictionaries (held by their singleton controllers) and
+        /// every open form, owned ones first. Left to the finalizer at domain unload, a form would
+        /// detach from its owner after the display is gone.
+        /// </summary>
+        public static void ZamknijWszystkie() {
+            const BindingFlags wszystkie = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+            List<Form> formy = Application.OpenForms.Cast<Form>().ToList();
+            foreach(Type typ in typeof(Infra.LoginManager.CryptoInit).Assembly.GetTypes()) {
+                foreach(FieldInfo pole in typ.GetFields(wszystkie).Where(p => p.IsStatic && p.FieldType == typ)) {
+                    object kontroler = pole.GetValue(null);
+                    if(kontroler != null) {
+                        formy.AddRange(typ.GetFields(wszystkie).Where(p => !p.IsStatic && typeof(Form).IsAssignableFrom(p.FieldType)).Select(p => (Form)p.GetValue(kontroler)).Where(f => f != null));
+                    }
+                }
+            }
+            foreach(Form forma in formy.Distinct().OrderBy(f => f.Owner == null).ToList()) {
+                forma.Dispose();
+            }
+        }
+
         public static T Pole<T>(object obiekt, string nazwa) {
             return (T)obiekt.GetType().GetField(nazwa, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(obiekt);
         }

@@ -38,7 +38,7 @@ namespace Security.Tests {
             Assert.NotNull(forma);
             Assert.True(Okna.Czekaj(() => Okna.Wiersze(Okna.Pole<Control>(forma, siatka)).Any(w => w.Split('|').Contains(wartosc))));
             forma.Hide();
-            glowne.Dispose();
+            glowne.Hide();
         }
 
         [Fact]

@@ -57,6 +57,7 @@ namespace Security.Tests {
         }
 
         public void Dispose() {
+            Okna.ZamknijWszystkie();
             serwer.Zatrzymaj();
         }
     }
