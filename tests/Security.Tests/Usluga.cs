@@ -14,6 +14,7 @@ namespace Security.Tests {
 
         /// <summary>A fresh database Usluga (the one App.config names), the install folders, then OnStart.</summary>
         public static LoginManagerService.LoginManagerService Uruchom(SerwerSql serwer) {
+            System.Data.SqlClient.SqlConnection.ClearAllPools();
             DostepBd master = new SqlServSQL(serwer.ConnectionString("master"));
             try {
                 master.PolBezW("DROP DATABASE [Usluga]");

@@ -180,7 +180,10 @@ namespace Infra.Bezpieczenstwo
         {
             SprawdzHasloSystemowe(haslo);
             TRodzajKopii rodzajKopii = rodzaj == 'S' ? TRodzajKopii.Specjalna : rodzaj == 'U' ? TRodzajKopii.Uzytkownika : TRodzajKopii.Automatyczna;
-            MenedzerKopii.Instancja.WykonajKopie(rodzajKopii, opis, przekazacKopieNaSerwerBackup: true);
+            if (MenedzerKopii.Instancja.WykonajKopie(rodzajKopii, opis, przekazacKopieNaSerwerBackup: true) == null)
+            {
+                throw new InvalidOperationException("Nie udało się wykonać kopii baz danych, szczegóły w dzienniku");
+            }
         }
 
         /// <summary>
