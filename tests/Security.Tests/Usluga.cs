@@ -1,7 +1,12 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using Infra.Bazy;
+using Quartz;
+using Quartz.Impl;
+using Quartz.Impl.Matchers;
 
 namespace Security.Tests {
     /// <summary>Starts and stops LoginManagerService in this process the way mono-service does: OnStart, then OnStop.</summary>
@@ -23,6 +28,9 @@ namespace Security.Tests {
             }
             master.PolBezW("CREATE DATABASE [Usluga]");
             foreach(string folder in new[] { "Licencje", "Wersje", "Kopie", "Lib", "SHWS" }) {
+                if(Directory.Exists(Path.Combine(Katalog, folder))) {
+                    Directory.Delete(Path.Combine(Katalog, folder), true);
+                }
                 Directory.CreateDirectory(Path.Combine(Katalog, folder));
             }
             LoginManagerService.LoginManagerService usluga = new LoginManagerService.LoginManagerService();
@@ -40,6 +48,47 @@ namespace Security.Tests {
 
         public static T Zdalny<T>(string obiekt) {
             return (T)Activator.GetObject(typeof(T), "tcp://localhost:" + PortRemoting + "/" + obiekt);
+        }
+    
+        public static IScheduler Harmonogram {
+            get { return StdSchedulerFactory.GetDefaultScheduler().GetAwaiter().GetResult(); }
+        }
+
+        /// <summary>Fires the service's job now (TriggerJob) and waits until it ends; returns its error, if any.</summary>
+        public static JobExecutionException WykonajZadanie(string zadanie) {
+            Sluchacz sluchacz = new Sluchacz();
+            Harmonogram.ListenerManager.AddJobListener(sluchacz, KeyMatcher<JobKey>.KeyEquals(new JobKey(zadanie)));
+            try {
+                Harmonogram.TriggerJob(new JobKey(zadanie)).GetAwaiter().GetResult();
+                if(!sluchacz.Koniec.Wait(60000)) {
+                    throw new TimeoutException(zadanie);
+                }
+                return sluchacz.Blad;
+            }
+            finally {
+                Harmonogram.ListenerManager.RemoveJobListener(sluchacz.Name);
+            }
+        }
+
+        private class Sluchacz : IJobListener {
+            public readonly ManualResetEventSlim Koniec = new ManualResetEventSlim();
+            public JobExecutionException Blad;
+
+            public string Name { get; } = Guid.NewGuid().ToString();
+
+            public Task JobToBeExecuted(IJobExecutionContext context, CancellationToken cancellationToken = default(CancellationToken)) {
+                return Task.CompletedTask;
+            }
+
+            public Task JobExecutionVetoed(IJobExecutionContext context, CancellationToken cancellationToken = default(CancellationToken)) {
+                return Task.CompletedTask;
+            }
+
+            public Task JobWasExecuted(IJobExecutionContext context, JobExecutionException jobException, CancellationToken cancellationToken = default(CancellationToken)) {
+                Blad = jobException;
+                Koniec.Set();
+                return Task.CompletedTask;
+            }
         }
     }
 }

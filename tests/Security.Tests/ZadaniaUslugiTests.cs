@@ -8,6 +8,7 @@ using Infra.Bazy;
 using Infra.Bezpieczenstwo;
 using Infra.LoginManager;
 using InfraLauncherContracts;
+using Quartz;
 using Xunit;
 
 namespace Security.Tests {
@@ -83,6 +84,155 @@ namespace Security.Tests {
             metadane.Schemas.Add(System.Xml.Schema.XmlSchema.Read(typeof(LoginManagerService.LoginManagerService).Assembly.GetManifestResourceStream("LoginManagerService.XML.XSD.MetadaneKopii_1-0.xsd"), null));
             metadane.Validate(null);
             Assert.Contains("Pomyślnie utworzono kopie baz danych", Dziennik("Kopia"));
+        }
+    
+        [Fact]
+        public void KopiaZHarmonogramuBezLicencjiUKOOdmowiona() {
+            Assert.Null(Usluga.WykonajZadanie("KopiaBazDanych"));
+            Assert.Contains("Wykonanie kopii baz danych z harmonogramu wymaga posiadania aktywnej Umowy o Konserwacje Oprogramowania", Dziennik("Konserwacja"));
+        }
+
+        private string Kopia(char rodzaj, int dniTemu) {
+            string kopie = Path.Combine(Usluga.Katalog, "Kopie");
+            string[] przed = Directory.GetDirectories(kopie);
+            Usluga.Zdalny<ILoginInterface2>("RemoteLoginManager").KopiaWykonajKopieBazDanych(Haslo, rodzaj, "Kopia");
+            string katalog = Directory.GetDirectories(kopie).Except(przed).Single();
+            System.Xml.XmlDocument metadane = new System.Xml.XmlDocument();
+            metadane.Load(Path.Combine(katalog, "metadane.xml"));
+            System.Xml.XmlElement data = (System.Xml.XmlElement)metadane.GetElementsByTagName("Data")[0];
+            data.InnerText = System.Xml.XmlConvert.ToString(DateTime.Now.AddDays(-dniTemu), System.Xml.XmlDateTimeSerializationMode.RoundtripKind);
+            metadane.Save(Path.Combine(katalog, "metadane.xml"));
+            return katalog;
+        }
+
+        [Fact]
+        public void KonserwacjaUsuwaTylkoStarszeKopieZwykle() {
+            OpcjeKopii.ZapiszOpcjeDoBazy(new OpcjeKopii { CzyKopiaBazZeSlownika = false, IleDniPrzechowywacKopieZwykle = 5 }, baza);
+            string stara = Kopia('U', 10), specjalna = Kopia('S', 10), nowa = Kopia('U', 4);
+
+            Assert.Null(Usluga.WykonajZadanie("CzyszczenieKopii"));
+
+            Assert.False(Directory.Exists(stara));
+            Assert.True(Directory.Exists(specjalna));
+            Assert.True(Directory.Exists(nowa));
+        }
+
+        [Fact]
+        public void KonserwacjaWersjiBezPodpisuZatrzymujeListe() {
+            string wersje = Path.Combine(Usluga.Katalog, "Wersje");
+            Directory.CreateDirectory(Path.Combine(wersje, "inny"));
+            Assert.Null(Usluga.WykonajZadanie("CzyszczenieWersji"));
+            Assert.True(Directory.Exists(Path.Combine(wersje, "inny")));
+
+            string archiwalna = Path.Combine(wersje, "a12.4.0.0");
+            Directory.CreateDirectory(archiwalna);
+            File.WriteAllText(Path.Combine(archiwalna, "Metadane.xml"), "<Aktualizacja xmlns=\"http://vendor.example/Vendor/LoginManager/MetadaneAktualizacji_1-0\" RodzajDokumentu=\"MetadaneAktualizacji_1-0\"><DataWersji>2026-03-02</DataWersji><WersjaSystemu>12.4.0.0</WersjaSystemu></Aktualizacja>");
+
+            Assert.NotNull(Usluga.WykonajZadanie("CzyszczenieWersji"));
+
+            Assert.True(Directory.Exists(archiwalna));
+            Assert.Contains(Dziennik("Konserwacja"), w => w.Contains("Plik metadanych aktualizacji ma błedny podpis cyfrowy"));
+        }
+
+        [Fact]
+        public void HarmonogramZOpcjiUstawiaCronKopiiANieczytelnyJaOdstawia() {
+            OpcjeHarmonogramu.ZapiszOpcjeDoBazy(new OpcjeHarmonogramu { HarmonogramKopiiCzestotliwosc = "{3:30}|1|7" }, baza);
+            Assert.Null(Usluga.WykonajZadanie("KonfiguracjaHarmonogramu"));
+            ICronTrigger trigger = (ICronTrigger)Usluga.Harmonogram.GetTrigger(new TriggerKey("triggerKopiaBazDanych")).GetAwaiter().GetResult();
+            Assert.Equal("0 30 3 ? * 2,1", trigger.CronExpressionString);
+
+            OpcjeHarmonogramu.ZapiszOpcjeDoBazy(new OpcjeHarmonogramu { HarmonogramKopiiCzestotliwosc = "codziennie" }, baza);
+            Assert.Null(Usluga.WykonajZadanie("KonfiguracjaHarmonogramu"));
+            ITrigger odstawiony = Usluga.Harmonogram.GetTrigger(new TriggerKey("triggerKopiaBazDanych")).GetAwaiter().GetResult();
+            Assert.True(odstawiony.GetNextFireTimeUtc() > DateTimeOffset.UtcNow.AddYears(50));
+        }
+
+        [Fact]
+        public void SerwerWWWZFolderuSHWSWedlugOpcji() {
+            File.Copy(Path.Combine(Pomocnicy.FolderZWtyczkaSHWS(), "SelfHostedWebServer.dll"), Path.Combine(Usluga.Katalog, "SHWS", "SelfHostedWebServer.dll"));
+            int port = Pomocnicy.WolnyPort();
+            CntrlOptions opcje = CntrlOptions.DajSlownik(baza);
+            opcje.ZapiszSHWSIP("127.0.0.1");
+            opcje.ZapiszSHWSPort(port.ToString());
+
+            Assert.Null(Usluga.WykonajZadanie("UruchomienieSHWS"));
+            Assert.False(LoginManagerService.SelfHostedWebServer.MenedzerSHWebServer.Instancja.CzyUruchomionoSHWS);
+
+            opcje.ZapiszCzySHWSWlaczone(true);
+            Assert.Null(Usluga.WykonajZadanie("UruchomienieSHWS"));
+            using(System.Net.WebClient klient = new System.Net.WebClient()) {
+                Assert.Contains("SelfHostedWebServer", klient.DownloadString("http://127.0.0.1:" + port + "/"));
+            }
+        }
+
+        [Fact]
+        public void SprawdzenieAktualizacjiPytaEUslugiINiePobieraBezLicencji() {
+            string eUslugi = Path.Combine(Pomocnicy.KatalogRepozytorium(), "stubs", "EUslugi", "bin", "Debug", "net48");
+            using(System.Diagnostics.Process proces = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", "EUslugi.exe 14342 wersje.txt") { WorkingDirectory = eUslugi, UseShellExecute = false })) {
+                try {
+                    LoginManagerService.Aktualizacje.MenedzerWersji menedzer = LoginManagerService.Aktualizacje.MenedzerWersji.Instancja;
+                    Assert.True(SpelnioneWCzasie(() => {
+                        Usluga.WykonajZadanie("AktualizacjeSystemu");
+                        return menedzer.DajDaneNajnowszejWersjiNaSerwerze() != null;
+                    }));
+                    Assert.Equal("12.5.0.0", menedzer.DajDaneNajnowszejWersjiNaSerwerze().Wersja);
+                    Assert.Null(menedzer.DajDaneNajnowszejDostepnejWgLicencjiWersjiNaSerwerze());
+                    Assert.Equal(StatusPobierania.Nic, menedzer.DajStanPobieraniaWersji().Status);
+                    Assert.Empty(Directory.GetDirectories(Path.Combine(Usluga.Katalog, "Wersje")));
+                }
+                finally {
+                    proces.Kill();
+                }
+            }
+        }
+
+        private static bool SpelnioneWCzasie(Func<bool> warunek) {
+            for(int proba = 0; proba < 50; proba++) {
+                if(warunek()) return true;
+                System.Threading.Thread.Sleep(200);
+            }
+            return false;
+        }
+
+        [Fact]
+        public void OdswiezenieLicencjiBezLicencjiNieWolaSerwera() {
+            System.Net.HttpListener serwerLicencji = new System.Net.HttpListener();
+            serwerLicencji.Prefixes.Add("http://127.0.0.1:14343/");
+            serwerLicencji.Start();
+            try {
+                IAsyncResult zadanie = serwerLicencji.BeginGetContext(null, null);
+
+                Assert.Null(Usluga.WykonajZadanie("OdswiezenieLicencji"));
+
+                Assert.False(zadanie.AsyncWaitHandle.WaitOne(500));
+            }
+            finally {
+                serwerLicencji.Close();
+            }
+        }
+
+        [Fact]
+        public void ApiLauncheraBezZainstalowanejWersji() {
+            BazaUprawnienTests.DodajUzytkownika(baza, "JAN", "tajne", "BazaA");
+            BazaUprawnienTests.DodajUzytkownika(baza, "EWA", "inne", "BazaA");
+            new TypUpr("Ogólny").DopiszTypUpr(baza);
+            new Uprawnienie("XX-ADMIN-AKTUALIZACJE", "Aktualizacje", "False", "Ogólny", new DateTime(1, 1, 1)).DopiszUprawnienie(baza);
+            Uprawnienie.ModyfikujUprawnieniaUzytkownika("XX-ADMIN-AKTUALIZACJE", true, "JAN", baza);
+            IInfraLauncher launcher = Usluga.Zdalny<IInfraLauncher>("InfraLauncher");
+
+            Assert.Equal(new Version(0, 0), launcher.LauncherDajNumerWersji());
+            Assert.Equal(new Version(0, 0), launcher.ProgramDajNumerWersji());
+            Assert.Null(launcher.LauncherDajInstalator());
+            Assert.Null(launcher.ProgramPobierzPlikiProgramu());
+            Assert.False(launcher.AktualizacjaCzyOczekujeInstalacji());
+            Assert.True(launcher.AktualizacjaCzyUprawniony("JAN", "tajne"));
+            Assert.False(launcher.AktualizacjaCzyUprawniony("EWA", "inne"));
+            Assert.Equal("Aktualizacja nie została odnaleziona", launcher.AktualizacjaCzyMozeBycZainstalowana("JAN", "tajne"));
+            Assert.Equal("Nie masz uprawnień do wykonania tej akcji", launcher.AktualizacjaCzyMozeBycZainstalowana("EWA", "inne"));
+
+            Assert.Throws<InvalidOperationException>(() => launcher.AktualizacjaZainstaluj("EWA", "inne"));
+            Assert.Contains("Instalacja nowej wersji niemożliwa z przyczyn: Nie masz uprawnień do wykonania tej akcji", Dziennik("Aktualizacja"));
+            Assert.False(launcher.AktualizacjaCzyWToku());
         }
     }
 }
