@@ -149,5 +149,27 @@ namespace Security.Tests {
             Assert.Equal("18080", cntrl.DajSHWSPort());
             Assert.Equal("{01:00}|1", cntrl.DajOpcjeHarmonogramu().HarmonogramKopiiCzestotliwosc);
         }
+    
+        [Fact]
+        public void WyszukanaBazaZaznaczonaWSlownikuBaz() {
+            if(Baza.SzukajBaza("Alfa", baza) == null) {
+                new Baza("Alfa", "Data Source=127.0.0.1;Initial Catalog=Alfa", "Dopisana po innych").DopiszBaza(baza);
+            }
+            DatabaseDictionary.DajSlownik(baza, new MainMenu()).PokazSlownik(null, null);
+            Form slownik = Okna.Otwarte("DatabaseDictionaryForm");
+            Okna.PoKolei(() => {
+                Form szukaj = Okna.Otwarte("DatabaseSearchForm");
+                if(szukaj == null) return false;
+                Okna.Pole<TextBox>(szukaj, "txtId").Text = "BazaB";
+                Okna.Kliknij(szukaj, "btnOk");
+                return true;
+            });
+
+            Okna.Kliknij(slownik, "btnSzukaj");
+
+            DataGrid siatka = Okna.Pole<DataGrid>(slownik, "dgBazy");
+            Assert.StartsWith("BazaB|", Okna.Wiersze(siatka)[siatka.CurrentRowIndex]);
+            slownik.Hide();
+        }
     }
 }

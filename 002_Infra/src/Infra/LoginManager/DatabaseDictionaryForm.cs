@@ -324,14 +324,8 @@ namespace Infra.LoginManager
 		
 			if(baza!=null)
 			{
-				System.Data.DataTable dataKlasy = ((System.Data.DataView)this.dgBazy.DataSource).Table;
-				System.Data.DataRow RowBaza = dataKlasy.Rows.Find(baza.id);
-				int licznik=0;
-						
-				while (dataKlasy.Rows[licznik]["Id"].ToString() != baza.id && licznik<dataKlasy.Rows.Count)
-				{							
-					licznik ++;
-				}
+				// The grid shows the view sorted by Id, so the row is looked up in the view.
+				int licznik = ((System.Data.DataView)this.dgBazy.DataSource).Find(baza.id);
 		
 				this.dgBazy.CurrentRowIndex = licznik;
 				this.dgBazy.Select(licznik);
