@@ -234,5 +234,21 @@ namespace Security.Tests {
             Assert.Contains("Instalacja nowej wersji niemożliwa z przyczyn: Nie masz uprawnień do wykonania tej akcji", Dziennik("Aktualizacja"));
             Assert.False(launcher.AktualizacjaCzyWToku());
         }
+    
+        [Fact]
+        public void AutoinstalacjaBezPoprawnejWersjiOczekujacejNicNieInstaluje() {
+            OpcjeAktualizacji.ZapiszOpcjeDoBazy(new OpcjeAktualizacji { CzyInstalowacAutomatycznie = true }, baza);
+            Assert.Null(Usluga.WykonajZadanie("AutoInstalacjaWersji"));
+            Assert.DoesNotContain(Dziennik("Aktualizacja"), w => w.StartsWith("Nie udało się zainstalować aktualizacji"));
+
+            string oczekujaca = Path.Combine(Usluga.Katalog, "Wersje", "o12.5.0.0");
+            Directory.CreateDirectory(oczekujaca);
+            File.WriteAllText(Path.Combine(oczekujaca, "Metadane.xml"), "<Aktualizacja xmlns=\"http://vendor.example/Vendor/LoginManager/MetadaneAktualizacji_1-0\" RodzajDokumentu=\"MetadaneAktualizacji_1-0\"><DataWersji>2026-09-14</DataWersji><WersjaSystemu>12.5.0.0</WersjaSystemu></Aktualizacja>");
+
+            Assert.Null(Usluga.WykonajZadanie("AutoInstalacjaWersji"));
+
+            Assert.Contains(Dziennik("Aktualizacja"), w => w.StartsWith("Nie udało się zainstalować aktualizacji (próba 1 z 4)") && w.Contains("błedny podpis cyfrowy"));
+            Assert.Empty(Directory.GetDirectories(Path.Combine(Usluga.Katalog, "Wersje"), "b*"));
+        }
     }
 }
