@@ -217,6 +217,9 @@ namespace SqlServerStandIn {
 
         private static void SprawdzKopie(string plik) {
             try {
+                if(!File.Exists(plik) || new FileInfo(plik).Length == 0) {
+                    throw new InvalidDataException();
+                }
                 using(SqliteConnection p = Otworz(plik))
                 using(SqliteCommand c = new SqliteCommand("PRAGMA integrity_check", p)) {
                     if(!"ok".Equals(c.ExecuteScalar())) {
