@@ -135,7 +135,7 @@ namespace Security.Tests {
         }
 
         [Fact]
-        public void HarmonogramZOpcjiUstawiaCronKopiiANieczytelnyJaOdstawia() {
+        public void HarmonogramKopiiZOpcjiOdstawianyINaBrakBazyPonawiany() {
             OpcjeHarmonogramu.ZapiszOpcjeDoBazy(new OpcjeHarmonogramu { HarmonogramKopiiCzestotliwosc = "{3:30}|1|7" }, baza);
             Assert.Null(Usluga.WykonajZadanie("KonfiguracjaHarmonogramu"));
             ICronTrigger trigger = (ICronTrigger)Usluga.Harmonogram.GetTrigger(new TriggerKey("triggerKopiaBazDanych")).GetAwaiter().GetResult();
@@ -145,6 +145,13 @@ namespace Security.Tests {
             Assert.Null(Usluga.WykonajZadanie("KonfiguracjaHarmonogramu"));
             ITrigger odstawiony = Usluga.Harmonogram.GetTrigger(new TriggerKey("triggerKopiaBazDanych")).GetAwaiter().GetResult();
             Assert.True(odstawiony.GetNextFireTimeUtc() > DateTimeOffset.UtcNow.AddYears(50));
+
+            System.Data.SqlClient.SqlConnection.ClearAllPools();
+            new SqlServSQL(serwer.ConnectionString("master")).PolBezW("DROP DATABASE [Usluga]");
+            Assert.Null(Usluga.WykonajZadanie("KonfiguracjaHarmonogramu"));
+            ITrigger ponowienie = Usluga.Harmonogram.GetTrigger(new TriggerKey("triggerKonfiguracjaHarmonogramu")).GetAwaiter().GetResult();
+            Assert.True(ponowienie.GetNextFireTimeUtc() > DateTimeOffset.UtcNow);
+            Assert.Equal(2, ponowienie.JobDataMap.GetIntValue("NumerProbyKonfiguracji"));
         }
 
         [Fact]
