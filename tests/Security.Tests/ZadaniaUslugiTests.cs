@@ -36,6 +36,14 @@ namespace Security.Tests {
             return ds.MessageLog.Select(r => r.Message).ToArray();
         }
 
+        private void DodajUzytkownikowJanZUprawnieniemAktualizacjiIEwa() {
+            BazaUprawnienTests.DodajUzytkownika(baza, "JAN", "tajne", "BazaA");
+            BazaUprawnienTests.DodajUzytkownika(baza, "EWA", "inne", "BazaA");
+            new TypUpr("Ogólny").DopiszTypUpr(baza);
+            new Uprawnienie("XX-ADMIN-AKTUALIZACJE", "Aktualizacje", "False", "Ogólny", new DateTime(1, 1, 1)).DopiszUprawnienie(baza);
+            Uprawnienie.ModyfikujUprawnieniaUzytkownika("XX-ADMIN-AKTUALIZACJE", true, "JAN", baza);
+        }
+
         [Fact]
         public void ZdalneZarzadzanieLogowaniem() {
             ILoginInterface2 lm = Usluga.Zdalny<ILoginInterface2>("RemoteLoginManager");
@@ -53,11 +61,7 @@ namespace Security.Tests {
             Assert.Throws<InvalidOperationException>(() => lm.Loguj(Haslo, Encoding.Unicode.GetBytes("EWA"), "Test"));
             Assert.False(lista.CalkowicieZablokujLogowanie(false));
 
-            BazaUprawnienTests.DodajUzytkownika(baza, "JAN", "tajne", "BazaA");
-            BazaUprawnienTests.DodajUzytkownika(baza, "EWA", "inne", "BazaA");
-            new TypUpr("Ogólny").DopiszTypUpr(baza);
-            new Uprawnienie("XX-ADMIN-AKTUALIZACJE", "Aktualizacje", "False", "Ogólny", new DateTime(1, 1, 1)).DopiszUprawnienie(baza);
-            Uprawnienie.ModyfikujUprawnieniaUzytkownika("XX-ADMIN-AKTUALIZACJE", true, "JAN", baza);
+            DodajUzytkownikowJanZUprawnieniemAktualizacjiIEwa();
             Assert.True(lm.SprawdzUprawnienie("JAN", "tajne", "XX-ADMIN-AKTUALIZACJE"));
             Assert.False(lm.SprawdzUprawnienie("JAN", "zle", "XX-ADMIN-AKTUALIZACJE"));
             Assert.False(lm.SprawdzUprawnienie("EWA", "inne", "XX-ADMIN-AKTUALIZACJE"));
@@ -220,11 +224,7 @@ namespace Security.Tests {
 
         [Fact]
         public void ApiLauncheraBezZainstalowanejWersji() {
-            BazaUprawnienTests.DodajUzytkownika(baza, "JAN", "tajne", "BazaA");
-            BazaUprawnienTests.DodajUzytkownika(baza, "EWA", "inne", "BazaA");
-            new TypUpr("Ogólny").DopiszTypUpr(baza);
-            new Uprawnienie("XX-ADMIN-AKTUALIZACJE", "Aktualizacje", "False", "Ogólny", new DateTime(1, 1, 1)).DopiszUprawnienie(baza);
-            Uprawnienie.ModyfikujUprawnieniaUzytkownika("XX-ADMIN-AKTUALIZACJE", true, "JAN", baza);
+            DodajUzytkownikowJanZUprawnieniemAktualizacjiIEwa();
             IInfraLauncher launcher = Usluga.Zdalny<IInfraLauncher>("InfraLauncher");
 
             Assert.Equal(new Version(0, 0), launcher.LauncherDajNumerWersji());
