@@ -92,13 +92,13 @@ namespace SqlServerStandIn {
         }
 
         public long Rozpocznij() {
-            NieZapytanie("BEGIN", null);
+            NieZapytanie("BEGIN");
             idTransakcji = System.Threading.Interlocked.Increment(ref licznikTransakcji);
             return idTransakcji;
         }
 
         public long Zatwierdz() {
-            NieZapytanie("COMMIT", null);
+            NieZapytanie("COMMIT");
             long id = idTransakcji;
             idTransakcji = 0;
             return id;
@@ -107,7 +107,7 @@ namespace SqlServerStandIn {
         public long Wycofaj() {
             long id = idTransakcji;
             idTransakcji = 0;
-            NieZapytanie("ROLLBACK", null);
+            NieZapytanie("ROLLBACK");
             return id;
         }
 
@@ -193,7 +193,7 @@ namespace SqlServerStandIn {
             m = Regex.Match(tekst, @"^ALTER\s+TABLE\s+\S+\s+DROP\s+CONSTRAINT\s+(?<n>\S+)$", Opcje);
             if(m.Success) {
                 string n = Nazwa(m.Groups["n"].Value);
-                NieZapytanie("DROP INDEX IF EXISTS [" + n + "]; DROP TRIGGER IF EXISTS [" + n + "]; DROP TRIGGER IF EXISTS [" + n + "_d]; DROP TRIGGER IF EXISTS [" + n + "_i]", null);
+                NieZapytanie("DROP INDEX IF EXISTS [" + n + "]; DROP TRIGGER IF EXISTS [" + n + "]; DROP TRIGGER IF EXISTS [" + n + "_d]; DROP TRIGGER IF EXISTS [" + n + "_i]");
                 return new Wynik();
             }
             return Zapytanie(Przetlumacz(tekst), parametry);
@@ -242,16 +242,16 @@ namespace SqlServerStandIn {
         /// refuse deletes of referenced rows and carry updates of the key over (ON UPDATE CASCADE).</summary>
         private void DodajOgraniczenia(string tabela, string definicje) {
             foreach(Match k in Regex.Matches(definicje, @"CONSTRAINT\s+(?<n>\S+)\s+(?:PRIMARY\s+KEY|UNIQUE)\s*(?:NON)?(?:CLUSTERED)?\s*\((?<c>[^)]*)\)", Opcje)) {
-                NieZapytanie("CREATE UNIQUE INDEX [" + Nazwa(k.Groups["n"].Value) + "] ON [" + tabela + "] (" + k.Groups["c"].Value + ")", null);
+                NieZapytanie("CREATE UNIQUE INDEX [" + Nazwa(k.Groups["n"].Value) + "] ON [" + tabela + "] (" + k.Groups["c"].Value + ")");
             }
             foreach(Match k in Regex.Matches(definicje, @"CONSTRAINT\s+(?<n>\S+)\s+FOREIGN\s+KEY\s*\((?<c>[^)]*)\)\s*REFERENCES\s+(?<p>\S+)\s*\((?<pc>[^)]*)\)(?<u>\s*ON\s+UPDATE\s+CASCADE)?", Opcje)) {
                 string n = Nazwa(k.Groups["n"].Value), c = k.Groups["c"].Value.Trim(), p = Nazwa(k.Groups["p"].Value), pc = k.Groups["pc"].Value.Trim();
                 string blad = "SELECT RAISE(ABORT, 'The statement conflicted with the FOREIGN KEY constraint \"" + n + "\".'); END";
-                NieZapytanie("CREATE TRIGGER [" + n + "_i] BEFORE INSERT ON [" + tabela + "] WHEN NOT EXISTS (SELECT 1 FROM [" + p + "] WHERE " + pc + " = NEW." + c + ") BEGIN " + blad, null);
-                NieZapytanie("CREATE TRIGGER [" + n + "_d] BEFORE DELETE ON [" + p + "] WHEN EXISTS (SELECT 1 FROM [" + tabela + "] WHERE " + c + " = OLD." + pc + ") BEGIN " + blad, null);
+                NieZapytanie("CREATE TRIGGER [" + n + "_i] BEFORE INSERT ON [" + tabela + "] WHEN NOT EXISTS (SELECT 1 FROM [" + p + "] WHERE " + pc + " = NEW." + c + ") BEGIN " + blad);
+                NieZapytanie("CREATE TRIGGER [" + n + "_d] BEFORE DELETE ON [" + p + "] WHEN EXISTS (SELECT 1 FROM [" + tabela + "] WHERE " + c + " = OLD." + pc + ") BEGIN " + blad);
                 NieZapytanie("CREATE TRIGGER [" + n + "] AFTER UPDATE OF " + pc + " ON [" + p + "] BEGIN " +
                     (k.Groups["u"].Success ? "UPDATE [" + tabela + "] SET " + c + " = NEW." + pc + " WHERE " + c + " = OLD." + pc + "; END"
-                        : "SELECT RAISE(ABORT, 'FOREIGN KEY') WHERE EXISTS (SELECT 1 FROM [" + tabela + "] WHERE " + c + " = OLD." + pc + "); END"), null);
+                        : "SELECT RAISE(ABORT, 'FOREIGN KEY') WHERE EXISTS (SELECT 1 FROM [" + tabela + "] WHERE " + c + " = OLD." + pc + "); END"));
             }
         }
 
@@ -271,8 +271,8 @@ namespace SqlServerStandIn {
             return sql;
         }
 
-        private void NieZapytanie(string sql, Dictionary<string, object> parametry) {
-            Zapytanie(sql, parametry);
+        private void NieZapytanie(string sql) {
+            Zapytanie(sql, null);
         }
 
         private Wynik Zapytanie(string sql, Dictionary<string, object> parametry) {

@@ -182,7 +182,7 @@ namespace Security.Tests {
             using(System.Diagnostics.Process proces = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", "EUslugi.exe 14342 wersje.txt") { WorkingDirectory = eUslugi, UseShellExecute = false })) {
                 try {
                     LoginManagerService.Aktualizacje.MenedzerWersji menedzer = LoginManagerService.Aktualizacje.MenedzerWersji.Instancja;
-                    Assert.True(SpelnioneWCzasie(() => {
+                    Assert.True(Okna.Czekaj(() => {
                         Usluga.WykonajZadanie("AktualizacjeSystemu");
                         return menedzer.DajDaneNajnowszejWersjiNaSerwerze() != null;
                     }));
@@ -195,14 +195,6 @@ namespace Security.Tests {
                     proces.Kill();
                 }
             }
-        }
-
-        private static bool SpelnioneWCzasie(Func<bool> warunek) {
-            for(int proba = 0; proba < 50; proba++) {
-                if(warunek()) return true;
-                System.Threading.Thread.Sleep(200);
-            }
-            return false;
         }
 
         [Fact]
