@@ -30,14 +30,45 @@ namespace Security.Tests {
         [InlineData("Bazy do kopii", "FrmBackupDataBases", "dgBazy", "Magazyn")]
         [InlineData("Dziennik zdarzeń", "FrmMessageLog", "dgDziennik", "Kopia wykonana")]
         public void SlownikZMenuPrzykladuPokazujeWierszeBazy(string pozycjaMenu, string okno, string siatka, string wartosc) {
-            InfraAdmin.OknoGlowne glowne = new InfraAdmin.OknoGlowne(baza);
-            glowne.Show();
-            glowne.Menu.MenuItems.Cast<MenuItem>().SelectMany(m => m.MenuItems.Cast<MenuItem>()).Single(m => m.Text == pozycjaMenu).PerformClick();
+            InfraAdmin.OknoGlowne glowne = OtworzZMenuPrzykladu(pozycjaMenu);
 
             Form forma = Okna.Otwarte(okno);
             Assert.NotNull(forma);
             Assert.True(Okna.Czekaj(() => Okna.Wiersze(Okna.Pole<Control>(forma, siatka)).Any(w => w.Split('|').Contains(wartosc))));
             forma.Hide();
+            glowne.Hide();
+        }
+
+        private InfraAdmin.OknoGlowne OtworzZMenuPrzykladu(string pozycjaMenu) {
+            InfraAdmin.OknoGlowne glowne = new InfraAdmin.OknoGlowne(baza);
+            glowne.Show();
+            glowne.Menu.MenuItems.Cast<MenuItem>().SelectMany(m => m.MenuItems.Cast<MenuItem>()).Single(m => m.Text == pozycjaMenu).PerformClick();
+            return glowne;
+        }
+
+        /// <summary>Each add ends its dialog by closing it; under Mono a dialog that only hid left every other form disabled.</summary>
+        [Fact]
+        public void DwieBazyDodaneKolejnoZostawiajaOknaAktywne() {
+            InfraAdmin.OknoGlowne glowne = OtworzZMenuPrzykladu("Bazy danych");
+            Form slownik = Okna.Otwarte("DatabaseDictionaryForm");
+            foreach(string id in new[] { "BazaC", "BazaD" }) {
+                Okna.PoKolei(() => {
+                    Form dm = Okna.Otwarte("DatabaseEditForm");
+                    if(dm == null) return false;
+                    Okna.Pole<TextBox>(dm, "txtId").Text = id;
+                    Okna.Pole<TextBox>(dm, "txtConStr").Text = serwer.ConnectionString("master");
+                    Okna.Pole<TextBox>(dm, "txtDescription").Text = "Baza " + id;
+                    Okna.Kliknij(dm, "btnTest");
+                    Okna.Kliknij(dm, "button1");
+                    return true;
+                });
+                Okna.Kliknij(slownik, "btnDodaj");
+
+                Assert.Contains(Okna.Wiersze(Okna.Pole<DataGrid>(slownik, "dgBazy")), w => w.StartsWith(id + "|"));
+                Assert.True(slownik.Enabled);
+                Assert.True(glowne.Enabled);
+            }
+            slownik.Hide();
             glowne.Hide();
         }
 

@@ -9,7 +9,7 @@ using Infra.Formy;
 namespace Infra.LoginManager
 {
 	/// <summary>
-	/// Reusable add and edit dialog. It is hidden rather than closed, and the caller reads
+	/// Reusable add and edit dialog. Shown with ShowDialog, it is not disposed on close, and the caller reads
 	/// DaneWprowadzoneBaza afterwards.
 	/// </summary>
 	internal sealed class DatabaseEditForm : System.Windows.Forms.Form
@@ -174,7 +174,6 @@ namespace Infra.LoginManager
 			this.Name = "FrmSlBazDM";
 			this.ShowInTaskbar = false;
 			this.Text = "Bazy danych - Dod. / Mod.";
-			this.Closing += new System.ComponentModel.CancelEventHandler(this.FrmSlBazDM_Closing);
 			this.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.FrmSlGrupDM_KeyPress);
 			this.ResumeLayout(false);
 
@@ -301,18 +300,12 @@ namespace Infra.LoginManager
 					return;
 				}
 			}
-			// The dialog hides only after a successful save. Any failure returns earlier, leaving
+			// The dialog closes only after a successful save. Any failure returns earlier, leaving
 			// the input in place.
-			this.Hide();
+			this.Close();
 		}
 
-		private void FrmSlBazDM_Closing(object sender, System.ComponentModel.CancelEventArgs e)
-		{
-			e.Cancel = true;
-			this.Hide();
-		}
-
-		private void btnAnuluj_Click(object sender, System.EventArgs e) {this.Hide();}
+		private void btnAnuluj_Click(object sender, System.EventArgs e) {this.Close();}
 
 		private void FrmSlGrupDM_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
 		{

@@ -197,7 +197,6 @@ namespace Infra.LoginManager
             this.Name = "DatabaseSearchForm";
             this.ShowInTaskbar = false;
             this.Text = "Bazy danych - Szukanie";
-            this.Closing += new System.ComponentModel.CancelEventHandler(this.DatabaseSearchForm_Closing);
             this.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.DatabaseSearchForm_KeyPress);
             this.panel1.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.dgBazy)).EndInit();
@@ -355,27 +354,18 @@ namespace Infra.LoginManager
             if (dgBazy.CurrentRowIndex > -1)
             {
                 // The choice is handed back through control.znaleziony, which SearchDatabase
-                // returns once this form is hidden.
+                // returns once this form is closed.
                 control.znaleziony = control.FindDatabase(txtId.Text);
-                Hide();
+                Close();
             }
         }
 
         private void btnAnuluj_Click(object sender, System.EventArgs e)
         {
-            // znaleziony stays null as SearchDatabase set it, so the search returns null.
-            Hide();
-        }
-
-        /// <summary>
-        /// Closing is always cancelled and turned into hiding, so the single instance held by
-        /// DatabaseDictionary is reused. Escape, which calls Close, acts like Anuluj.
-        /// </summary>
-        private void DatabaseSearchForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
-        {
-            // żadania anulowane
-            e.Cancel = true;
-            Hide();
+            // znaleziony stays null as SearchDatabase set it, so the search returns null. Escape,
+            // which calls Close, acts the same. Close does not dispose a dialog shown with
+            // ShowDialog, so the single instance held by DatabaseDictionary is reused.
+            Close();
         }
 
         /// <summary>

@@ -9,8 +9,8 @@ using Infra.Formy;
 namespace Infra.LoginManager
 {
 	/// <summary>
-	/// Dodawanie i zmiana dodatkowej bazy danych do kopii. Okno jest ukrywane, nie zamykane, i
-	/// używane ponownie przez CntrlBackupDataBases.
+	/// Dodawanie i zmiana dodatkowej bazy danych do kopii. Okno pokazywane przez ShowDialog nie jest
+	/// niszczone przy zamknięciu i jest używane ponownie przez CntrlBackupDataBases.
 	/// </summary>
 	internal sealed class FrmBackupDataBasesDM : System.Windows.Forms.Form
 	{
@@ -173,7 +173,6 @@ namespace Infra.LoginManager
 			this.Name = "FrmBackupDataBasesDM";
 			this.ShowInTaskbar = false;
 			this.Text = "Bazy danych do kopii - Dod. / Mod.";
-			this.Closing += new System.ComponentModel.CancelEventHandler(this.FrmSlBazDM_Closing);
 			this.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.FrmSlGrupDM_KeyPress);
 			this.ResumeLayout(false);
 
@@ -260,17 +259,11 @@ namespace Infra.LoginManager
 			// Kontroler sam pokazuje komunikat o błędzie zapisu; okno zostaje wtedy otwarte.
 			if (modyfikuj ? control.ModyfikujBaza(bazaDane) : control.DodajBaza(bazaDane))
 			{
-				this.Hide();
+				this.Close();
 			}
 		}
 
-		private void FrmSlBazDM_Closing(object sender, System.ComponentModel.CancelEventArgs e)
-		{
-			e.Cancel = true;
-			this.Hide();
-		}
-
-		private void btnAnuluj_Click(object sender, System.EventArgs e) {this.Hide();}
+		private void btnAnuluj_Click(object sender, System.EventArgs e) {this.Close();}
 
 		private void FrmSlGrupDM_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
 		{

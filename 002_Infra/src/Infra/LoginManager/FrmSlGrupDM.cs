@@ -138,7 +138,6 @@ namespace Infra.LoginManager
             this.Name = "FrmSlGrupDM";
             this.ShowInTaskbar = false;
             this.Text = "Grupy - Dod. / Mod.";
-            this.Closing += new System.ComponentModel.CancelEventHandler(this.FrmSlGrupDM_Closing);
             this.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.FrmSlGrupDM_KeyPress);
             this.ResumeLayout(false);
 
@@ -224,23 +223,15 @@ namespace Infra.LoginManager
                 }
             }
             // Reached also when DodajGrupa or ModyfikujGrupa returned false, since those report
-            // their own failure and do not throw.
-            Hide();
-
-        }
-
-        private void FrmSlGrupDM_Closing(object sender, System.ComponentModel.CancelEventArgs e)
-        {
-            // Closing is cancelled and the form only hidden, so the single instance owned by
-            // SlGrup can be shown again. Esc reaches this through Close().
-            e.Cancel = true;
-            Hide();
+            // their own failure and do not throw. Close does not dispose a dialog shown with
+            // ShowDialog, so the single instance owned by SlGrup can be shown again.
+            Close();
 
         }
 
         private void btnAnuluj_Click(object sender, System.EventArgs e)
         {
-            Hide();
+            Close();
         }
 
         private void FrmSlGrupDM_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
@@ -248,7 +239,7 @@ namespace Infra.LoginManager
             if (e.KeyChar == 27)
                 Close();
             // KeyPreview lets the form see keys first. Enter (13) moves focus to the next control
-            // instead of pressing Ok, and Esc (27) hides the form.
+            // instead of pressing Ok, and Esc (27) closes the form.
             if (e.KeyChar == 13)
                 ProcessTabKey(true);
 
@@ -431,7 +422,6 @@ namespace Infra.LoginManager
             this.Name = "FrmSlGrupS";
             this.ShowInTaskbar = false;
             this.Text = "Grupy - Szukanie";
-            this.Closing += new System.ComponentModel.CancelEventHandler(this.FrmSlGrupS_Closing);
             this.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.FrmSlGrupS_KeyPress);
             this.panel1.ResumeLayout(false);
             this.panel1.PerformLayout();
@@ -460,26 +450,18 @@ namespace Infra.LoginManager
                 // This is the value SlGrup.SzukajGrupa returns after the dialog; leaving with
                 // Anuluj keeps it null.
                 control.znaleziony = control.ZnajdzGrupa(txtName.Text);
-                Hide();
+                Close();
             }
         }
 
         private void btnAnuluj_Click(object sender, System.EventArgs e)
         {
-            Hide();
-        }
-
-        private void FrmSlGrupS_Closing(object sender, System.ComponentModel.CancelEventArgs e)
-        {
-            e.Cancel = true;
-            Hide();
-
+            Close();
         }
 
         private void FrmSlGrupS_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
         {
-            // Enter (13) moves to the next control and Esc (27) hides the form through the
-            // cancelled Closing.
+            // Enter (13) moves to the next control and Esc (27) closes the form.
             if (e.KeyChar == 13)
                 ProcessTabKey(true);
             if (e.KeyChar == 27)

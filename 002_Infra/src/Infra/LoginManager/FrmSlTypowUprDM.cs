@@ -7,7 +7,7 @@ using Infra.Formy;
 namespace Infra.LoginManager
 {
 	/// <summary>
-	/// Add dialog. It is created once by SlTypowUpr and hidden rather than closed, so state carries
+	/// Add dialog. It is created once by SlTypowUpr and, shown with ShowDialog, not disposed on close, so state carries
 	/// over between uses.
 	/// </summary>
 	internal sealed class FrmSlTypowUprDM : System.Windows.Forms.Form
@@ -95,7 +95,6 @@ namespace Infra.LoginManager
 			this.Name = "FrmSlTypowUprDM";
 			this.ShowInTaskbar = false;
 			this.Text = "Typy uprawnień - Dodawanie";
-			this.Closing += new System.ComponentModel.CancelEventHandler(this.FrmSlTypowUprDM_Closing);
 			this.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.FrmSlTypowUprDM_KeyPress);
 			this.ResumeLayout(false);
 		}
@@ -137,17 +136,12 @@ namespace Infra.LoginManager
 			{
 				MessageBox.Show(this,"Dodawanie nie powiodło się","Błąd",MessageBoxButtons.OK,MessageBoxIcon.Error);
 				return;}
-			this.Hide();}
-		private void FrmSlTypowUprDM_Closing(object sender, CancelEventArgs e)
-		{
-			// Hiding, not closing, ends ShowDialog and keeps the instance for the next addition.
-			e.Cancel=true;
-			this.Hide();}
+			this.Close();}
 		private void btnAnuluj_Click(object sender, EventArgs e)
 		{
-			this.Hide();}
+			this.Close();}
 		private void FrmSlTypowUprDM_KeyPress(object sender, KeyPressEventArgs e)
 		{
-			// Enter moves focus to the next control. Esc goes through Closing and only hides.
+			// Enter moves focus to the next control. Esc closes the dialog.
 			if(e.KeyChar==13)this.ProcessTabKey(true);
 			if(e.KeyChar==27)this.Close();}}}

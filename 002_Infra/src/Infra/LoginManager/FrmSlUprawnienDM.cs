@@ -189,7 +189,6 @@ namespace Infra.LoginManager
             this.Name = "FrmSlUprawnienDM";
             this.ShowInTaskbar = false;
             this.Text = "Uprawnienia - Dod. / Mod.";
-            this.Closing += new System.ComponentModel.CancelEventHandler(this.FrmSlUprawnienDM_Closing);
             this.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.FrmSlUprawnienDM_KeyPress);
             this.ResumeLayout(false);
 
@@ -299,21 +298,14 @@ namespace Infra.LoginManager
 				}
 			}
 			// Reached only when no exception was thrown. On an error the dialog stays open with
-			// the input kept.
-			Hide();
-		}
-
-		private void FrmSlUprawnienDM_Closing(object sender, System.ComponentModel.CancelEventArgs e)
-		{
-			// Closing is cancelled and the form only hidden, so the controller can reuse the same
-			// dialog instance. Escape goes through Close and ends up here as well.
-			e.Cancel = true;
-			Hide();
+			// the input kept. Close does not dispose a dialog shown with ShowDialog, so the
+			// controller can reuse the same dialog instance.
+			Close();
 		}
 
 		private void btnAnuluj_Click(object sender, EventArgs e)
 		{
-			Hide();
+			Close();
 		}
 
 		/// <summary>

@@ -73,7 +73,7 @@ namespace Infra.LoginManager
 		}
 
 		/// <summary>
-		/// Null until Ok succeeds. Each setup method resets it, so after the dialog hides the
+		/// Null until Ok succeeds. Each setup method resets it, so after the dialog closes the
 		/// caller can tell a cancel from a save.
 		/// </summary>
 		public Uzytkownik DaneWprowadzone { get; private set; }
@@ -261,7 +261,6 @@ namespace Infra.LoginManager
 			this.Name = "FrmSlUzytkownikowDM";
 			this.ShowInTaskbar = false;
 			this.Text = "Użytkownicy - dod. / mod.";
-			this.Closing += new System.ComponentModel.CancelEventHandler(this.FrmSlFirmDM_Closing);
 			this.KeyPress += new KeyPressEventHandler(FrmSlUzytkownikowDM_KeyPress);
 			this.ResumeLayout(false);
 
@@ -437,25 +436,18 @@ namespace Infra.LoginManager
 					return;
 				}
 			}
-			// The dialog is hidden, not closed, so the same instance serves the next add, copy or
-			// edit.
-			this.Hide();
-		}
-
-		private void FrmSlFirmDM_Closing(object sender, System.ComponentModel.CancelEventArgs e)
-		{
-			e.Cancel = true;
-			this.Hide();
+			// A dialog shown with ShowDialog is not disposed by Close, so the same instance serves
+			// the next add, copy or edit.
+			this.Close();
 		}
 
 		private void btnAnuluj_Click(object sender, System.EventArgs e)
 		{
-			this.Hide();
+			this.Close();
 		}
 
 		private void FrmSlUzytkownikowDM_KeyPress(object sender, KeyPressEventArgs e)
 		{
-			// Escape goes through Close, which the Closing handler turns into Hide.
 			if (e.KeyChar == 13) this.ProcessTabKey(true);
 			if (e.KeyChar == 27) Close();
 		}

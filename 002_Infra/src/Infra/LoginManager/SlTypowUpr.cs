@@ -121,7 +121,7 @@ namespace Infra.LoginManager
 			return TypUpr.SzukajTypUpr(typ,this.baza);}
 		public void DodajTypUpr()
 		{
-			// The shared dialog is reset before ShowDialog blocks until the dialog hides.
+			// The shared dialog is reset before ShowDialog blocks until the dialog closes.
 			this.frmDM.DopiszTypUpr();
 			this.frmDM.ShowDialog();
 			while(this.frmDM.Visible) Thread.Sleep(100);}

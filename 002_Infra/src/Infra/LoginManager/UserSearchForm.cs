@@ -190,7 +190,6 @@ namespace Infra.LoginManager
 			this.Name = "UserSearchForm";
 			this.ShowInTaskbar = false;
 			this.Text = "Użytkownicy - szukanie";
-			this.Closing += new System.ComponentModel.CancelEventHandler(this.UserSearchForm_Closing);
 			this.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.UserSearchForm_KeyPress);
 			this.panel1.ResumeLayout(false);
 			this.panel1.PerformLayout();
@@ -289,19 +288,13 @@ namespace Infra.LoginManager
 			if (dgUzytkownicy.CurrentRowIndex>-1)
 			{
 				control.znaleziony = control.FindUserByLogin(txtLogin.Text);
-				this.Hide();
+				this.Close();
 			}
 		}
 
 		private void btnAnuluj_Click(object sender, System.EventArgs e)
 		{
-			this.Hide();
-		}
-
-		private void UserSearchForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
-		{
-			e.Cancel = true;
-			this.Hide();
+			this.Close();
 		}
 
 		private void UserSearchForm_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
