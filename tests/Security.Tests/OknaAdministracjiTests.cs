@@ -52,16 +52,7 @@ namespace Security.Tests {
             InfraAdmin.OknoGlowne glowne = OtworzZMenuPrzykladu("Bazy danych");
             Form slownik = Okna.Otwarte("DatabaseDictionaryForm");
             foreach(string id in new[] { "BazaC", "BazaD" }) {
-                Okna.PoKolei(() => {
-                    Form dm = Okna.Otwarte("DatabaseEditForm");
-                    if(dm == null) return false;
-                    Okna.Pole<TextBox>(dm, "txtId").Text = id;
-                    Okna.Pole<TextBox>(dm, "txtConStr").Text = serwer.ConnectionString("master");
-                    Okna.Pole<TextBox>(dm, "txtDescription").Text = "Baza " + id;
-                    Okna.Kliknij(dm, "btnTest");
-                    Okna.Kliknij(dm, "button1");
-                    return true;
-                });
+                Okna.PoKolei(WypelnijDialogBazy("DatabaseEditForm", id, serwer.ConnectionString("master"), "Baza " + id, "btnTest", "button1"));
                 Okna.Kliknij(slownik, "btnDodaj");
 
                 Assert.Contains(Okna.Wiersze(Okna.Pole<DataGrid>(slownik, "dgBazy")), w => w.StartsWith(id + "|"));
@@ -110,11 +101,13 @@ namespace Security.Tests {
             forma.Hide();
         }
 
-        private static Func<bool> WypelnijBazeKopii(string id, string opis, params string[] przyciski) {
+        /// <summary>A step that fills the add or change dialog of a database (null leaves a field as it is) and presses the buttons.</summary>
+        private static Func<bool> WypelnijDialogBazy(string okno, string id, string polaczenie, string opis, params string[] przyciski) {
             return () => {
-                Form dm = Okna.Otwarte("FrmBackupDataBasesDM");
+                Form dm = Okna.Otwarte(okno);
                 if(dm == null) return false;
                 if(id != null) Okna.Pole<TextBox>(dm, "txtId").Text = id;
+                if(polaczenie != null) Okna.Pole<TextBox>(dm, "txtConStr").Text = polaczenie;
                 Okna.Pole<TextBox>(dm, "txtDescription").Text = opis;
                 foreach(string p in przyciski) Okna.Kliknij(dm, p);
                 return true;
@@ -124,17 +117,12 @@ namespace Security.Tests {
         [Fact]
         public void BazaKopiiDodanaIZmienionaWFrmBackupDataBasesDM() {
             CntrlBackupDataBases cntrl = CntrlBackupDataBases.DajSlownik(baza, new MainMenu());
-            Okna.PoKolei(() => {
-                Form dm = Okna.Otwarte("FrmBackupDataBasesDM");
-                if(dm == null) return false;
-                Okna.Pole<TextBox>(dm, "txtConStr").Text = serwer.ConnectionString("master");
-                return true;
-            }, WypelnijBazeKopii("Archiwum", "Archiwum firmy", "btnTest", "button1"));
+            Okna.PoKolei(WypelnijDialogBazy("FrmBackupDataBasesDM", "Archiwum", serwer.ConnectionString("master"), "Archiwum firmy", "btnTest", "button1"));
             cntrl.DodajBaza();
             Assert.Equal("Archiwum firmy", BackupDataBases.SzukajBaza("Archiwum", baza).description);
             Assert.Equal(serwer.ConnectionString("master"), BackupDataBases.SzukajBaza("Archiwum", baza).connectionString);
 
-            Okna.PoKolei(WypelnijBazeKopii(null, "Archiwum 2", "button1"));
+            Okna.PoKolei(WypelnijDialogBazy("FrmBackupDataBasesDM", null, null, "Archiwum 2", "button1"));
             cntrl.ModyfikujBaza("Archiwum");
             Assert.Equal("Archiwum 2", BackupDataBases.SzukajBaza("Archiwum", baza).description);
         }
@@ -143,12 +131,8 @@ namespace Security.Tests {
         public void PustyIdentyfikatorWFrmBackupDataBasesDMOdrzucony() {
             CntrlBackupDataBases cntrl = CntrlBackupDataBases.DajSlownik(baza, new MainMenu());
             int przed = BackupDataBases.DajBazaWszystkie(baza).Rows.Count;
-            var komunikaty = Okna.PoKolei(() => {
-                Form dm = Okna.Otwarte("FrmBackupDataBasesDM");
-                if(dm == null) return false;
-                Okna.Pole<TextBox>(dm, "txtConStr").Text = serwer.ConnectionString("master");
-                return true;
-            }, WypelnijBazeKopii("", "Bez identyfikatora", "btnTest", "button1"), WypelnijBazeKopii(null, "", "button2"));
+            var komunikaty = Okna.PoKolei(WypelnijDialogBazy("FrmBackupDataBasesDM", "", serwer.ConnectionString("master"), "Bez identyfikatora", "btnTest", "button1"),
+                WypelnijDialogBazy("FrmBackupDataBasesDM", null, null, "", "button2"));
 
             cntrl.DodajBaza();
 
