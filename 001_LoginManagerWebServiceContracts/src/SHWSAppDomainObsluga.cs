@@ -88,8 +88,10 @@ namespace LoginManagerWebServiceContracts {
 
         /// <summary>
         /// Executes in the child domain; returns the first concrete implementation found, or null.
+        /// Public because the call reaches it through the cross-domain proxy.
         /// </summary>
-        private ISelfHostedWebServer DajObiektUslugi(string katalog) {
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public ISelfHostedWebServer DajObiektUslugi(string katalog) {
             // Remove before adding so repeated calls never register the handler twice.
             AppDomain.CurrentDomain.AssemblyResolve -= CurrentDomain_AssemblyResolve;
             AppDomain.CurrentDomain.AssemblyResolve += CurrentDomain_AssemblyResolve;
