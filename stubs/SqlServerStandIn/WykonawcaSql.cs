@@ -36,6 +36,7 @@ namespace SqlServerStandIn {
 
         private readonly string katalogDanych;
         private SqliteConnection polaczenie;
+        private string biezacaBaza;
         private long idTransakcji;
 
         public WykonawcaSql(string katalogDanych) {
@@ -83,6 +84,7 @@ namespace SqlServerStandIn {
             }
             Zamknij();
             polaczenie = Otworz(plik);
+            biezacaBaza = nazwa;
         }
 
         public void Resetuj() {
@@ -152,6 +154,9 @@ namespace SqlServerStandIn {
                     string plik = PlikBazy(katalogDanych, nazwa);
                     if(!File.Exists(plik)) {
                         throw new BladSql(3701, "Cannot drop the database '" + nazwa + "', because it does not exist or you do not have permission.");
+                    }
+                    if(nazwa.Equals(biezacaBaza, StringComparison.OrdinalIgnoreCase)) {
+                        throw new BladSql(3702, "Cannot drop database \"" + nazwa + "\" because it is currently in use.");
                     }
                     File.Delete(plik);
                 }

@@ -43,5 +43,17 @@ namespace Security.Tests {
             port.Start();
             port.Stop();
         }
+
+        /// <summary>The working database of a copy without personal data: created and dropped through its own connection string.</summary>
+        [Fact]
+        public void BazaRoboczaTworzonaIUsuwanaPrzezWlasnyConnectionString() {
+            string polaczenie = serwer.ConnectionString("Robocza" + Guid.NewGuid().ToString("N"));
+            LoginManagerService.ObslugaBaz.MenedzerBazDanych menedzer = LoginManagerService.ObslugaBaz.MenedzerBazDanych.Instancja;
+
+            Assert.True(menedzer.StworzBazeDanych(polaczenie));
+            Assert.True(menedzer.CzyBazaSQLServerIstnieje(polaczenie));
+            Assert.True(menedzer.UsunBazeDanych(polaczenie));
+            Assert.False(menedzer.CzyBazaSQLServerIstnieje(polaczenie));
+        }
     }
 }

@@ -59,6 +59,7 @@ namespace LoginManagerService.Aktualizacje
                     AppDomain.Unload(appDomain);
                     appDomain = null;
                 }
+                obslugaWAppDomain = null;
                 throw;
             }
         }
@@ -79,7 +80,11 @@ namespace LoginManagerService.Aktualizacje
             get { return this; }
         }
 
-        private void ZaladujBibliotekeAktualizacji(string sciezkaPlikuDll)
+        /// <summary>
+        /// Public because the call reaches it through the cross-domain proxy.
+        /// </summary>
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public void ZaladujBibliotekeAktualizacji(string sciezkaPlikuDll)
         {
             AppDomain.CurrentDomain.AssemblyResolve -= new ResolveEventHandler(CurrentDomain_AssemblyResolve);
             AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler(CurrentDomain_AssemblyResolve);

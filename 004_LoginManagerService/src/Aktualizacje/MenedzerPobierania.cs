@@ -136,11 +136,14 @@ namespace LoginManagerService.Aktualizacje
                     var request = (HttpWebRequest)WebRequest.Create(dane.URL);
                     request.AddRange(startPos);
                     var response = (HttpWebResponse)request.GetResponse();
+                    // A server that ignores the range sends the whole file, which then replaces the part.
+                    if (response.StatusCode != HttpStatusCode.PartialContent)
+                        startPos = 0;
                     int totalSize = (int)response.ContentLength;
                     ZmienStanPobierania(StatusPobierania.Pobieranie, startPos, startPos + totalSize, dane.Wersja?.ToString() + " z dnia: " + dane.DataWersji.ToShortDateString());
                     using (Stream stream = response.GetResponseStream())
                     {
-                        using (FileStream fs = new FileStream(fi.FullName, FileMode.Append, FileAccess.Write))
+                        using (FileStream fs = new FileStream(fi.FullName, startPos > 0 ? FileMode.Append : FileMode.Create, FileAccess.Write))
                         {
                             int bufferSize = stream.Read(buffer, 0, buffer.Length);
                             while (bufferSize > 0)
@@ -165,8 +168,16 @@ namespace LoginManagerService.Aktualizacje
             }
             finally
             {
-                if (Directory.Exists(katalogNaWersje))
-                    UsunKatalog(katalogNaWersje);
+                // A partly downloaded file is kept, so the next download resumes from it.
+                try
+                {
+                    if (Directory.Exists(katalogNaWersje) && !File.Exists(dane.PlikDocelowy + suffixPobierania))
+                        UsunKatalog(katalogNaWersje);
+                }
+                catch (Exception ex)
+                {
+                    Log.Instancja.LogujOstrzezenie("Aktualizacja", "Nie udało się usunąć katalogu pobierania wersji: " + ex.Message);
+                }
             }
         }
 

@@ -121,6 +121,8 @@ namespace LoginManagerService.Aktualizacje
                 }
                 catch (Exception ex)
                 {
+                    if (Directory.Exists(sciezkaKatTymczasowego))
+                        UsunKatalog(sciezkaKatTymczasowego);
                     throw new ApplicationException("Aktualizacja nie może być rozpakowana", ex);
                 }
 
@@ -333,12 +335,10 @@ namespace LoginManagerService.Aktualizacje
                     // block renames it back to "o" on failure.
                     this.ZmienStatusWersji(daneWersji, StanWersji.Zablokowana);
 
-                    aktualizacjaBiblioteka = this.DajObslugeBibliotekiAktualizacji(daneWersji);
-                    aktualizacjaBiblioteka.ZaladujBibliotekeWNowymAppDomain();
-                    var aktualizacjaObiekt = aktualizacjaBiblioteka.ObiektAktualizacji;
-
                     WpiszLogPostepuInstalacji(false, false, procentOperacji, "Sprawdzanie warunków wstępnych do instalacji");
 
+                    // The hashes are checked before the update library is loaded, so a library
+                    // changed on disk never runs.
                     try
                     {
                         SprawdzSkrotySHAPlikow(daneWersji);
@@ -347,6 +347,10 @@ namespace LoginManagerService.Aktualizacje
                     {
                         throw new InvalidOperationException("Plik wersji uszkodzony: " + ex.Message);
                     }
+
+                    aktualizacjaBiblioteka = this.DajObslugeBibliotekiAktualizacji(daneWersji);
+                    aktualizacjaBiblioteka.ZaladujBibliotekeWNowymAppDomain();
+                    var aktualizacjaObiekt = aktualizacjaBiblioteka.ObiektAktualizacji;
 
                     if (aktualizacjaObiekt == null)
                     {
@@ -579,7 +583,7 @@ namespace LoginManagerService.Aktualizacje
                 catch (Exception ex)
                 {
                     WpiszLogPostepuInstalacji(false, true, procentOperacji, "Wystąpił błąd w trakcie instalacji aktualizacji: " + ex.Message + ". Więcej informacji znajduje się w logu.");
-                    aktualizacjaBiblioteka.UsunAppDomain();
+                    aktualizacjaBiblioteka?.UsunAppDomain();
                     // The version folder is returned to "o" so the package can be installed again.
                     // If it is already pending, no rename is attempted.
                     if (daneWersji.StanWersji != StanWersji.Oczekujaca)
@@ -612,6 +616,8 @@ namespace LoginManagerService.Aktualizacje
 
                     //szukamy connection string
                     Baza bazySWP = Baza.SzukajBaza(idBazyZeSlownika, baza);
+                    if (bazySWP == null)
+                        throw new ArgumentException("Nie odnaleziono bazy: " + idBazyZeSlownika);
 
                     Version wersjaBazyDanych = ObslugaBaz.MenedzerBazDanych.Instancja.DajWersjeBazy(bazySWP.connectionString);
                     // A lower database version means an update is needed, and an equal one means
@@ -807,9 +813,11 @@ namespace LoginManagerService.Aktualizacje
                     // cached value is cleared.
                     najnowszaWersjaWgLicencjiInfraWS = null;
                 }
+                ws.Close();
             }
             catch (Exception ex)
             {
+                ws.Abort();
                 Log.Instancja.LogujBlad(GrupaLogAktualizacja, "Nie udało się pobrac danych o najnowszej wersji systemu z serwera: " + ex.Message);
                 najnowszaWersjaInfraWS = null;
                 najnowszaWersjaWgLicencjiInfraWS = null;

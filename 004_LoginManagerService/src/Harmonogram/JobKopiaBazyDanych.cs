@@ -55,8 +55,10 @@ namespace LoginManagerService.Harmonogram
                     {
                         obSerw.Loguj(bAdmHaslo, bUserName, "LoginManager");
                     }
-                    catch
-                    { }
+                    catch (Exception ex)
+                    {
+                        Log.Instancja.LogujOstrzezenie("Konserwacja", "Nie udało się zalogować użytkownika serwisowego przed kopią: " + ex.Message);
+                    }
                 }
                 try
                 {

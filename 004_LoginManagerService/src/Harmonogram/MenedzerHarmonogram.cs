@@ -177,7 +177,7 @@ namespace LoginManagerService.Harmonogram
         }
 
         /// <summary>
-        /// Returns null for an empty value or one without a leading "{H:M}" part. Example:
+        /// Returns null for an empty value or one that gives no valid CRON expression. Example:
         /// "{2:5}|1|2|3|4|5" gives "dni robocze o godzinie 02:05".
         /// </summary>
         public string DajOpisSlownyHarmonogramuKopii()
@@ -185,7 +185,7 @@ namespace LoginManagerService.Harmonogram
             string opis = null;
             OpcjeHarmonogramu opcjeHarmonogramu = OpcjeHarmonogramu.OdczytajOpcjeZBazy(baza);
             string utworzonePoprawnieWyrazenieCron = DajWyrazenieCron(opcjeHarmonogramu.HarmonogramKopiiCzestotliwosc);
-            if (!string.IsNullOrEmpty(opcjeHarmonogramu.HarmonogramKopiiCzestotliwosc))
+            if (!string.IsNullOrEmpty(utworzonePoprawnieWyrazenieCron))
             {
                 string[] czestotliwosci = opcjeHarmonogramu.HarmonogramKopiiCzestotliwosc.Split(separator: '|');
                 if (czestotliwosci[0].StartsWith("{") && czestotliwosci[0].EndsWith("}"))

@@ -86,6 +86,8 @@ WHERE   ModulDll = ''";
             var odbc = new SqlConnectionStringBuilder(connectionString);
 
             string initialCatalog = odbc.InitialCatalog;
+            // CREATE runs on master, because the database does not exist yet.
+            odbc.InitialCatalog = "master";
 
             try
             {
@@ -109,6 +111,8 @@ WHERE   ModulDll = ''";
             var odbc = new SqlConnectionStringBuilder(connectionString);
 
             string initialCatalog = odbc.InitialCatalog;
+            // DROP runs on master, because the server refuses to drop a database in use by this connection.
+            odbc.InitialCatalog = "master";
 
             try
             {

@@ -82,9 +82,13 @@ namespace LoginManagerService.ObslugaBaz
 
             try
             {
-                var proces = Process.Start(pelnaNazwaProgramu,
-                    "a -t7z -r " + parametryHasla + "\"" + plikWynikowy + "\" \"" + katalogDoSpakowania + "\"");
-                proces.WaitForExit();
+                using (var proces = Process.Start(pelnaNazwaProgramu,
+                    "a -t7z -r " + parametryHasla + "\"" + plikWynikowy + "\" \"" + katalogDoSpakowania + "\""))
+                {
+                    proces.WaitForExit();
+                    if (proces.ExitCode != 0)
+                        return false;
+                }
             }
             catch
             {
@@ -190,8 +194,9 @@ namespace LoginManagerService.ObslugaBaz
 
                 return czyUplodad;
             }
-            catch
+            catch (Exception ex)
             {
+                Log.Instancja.LogujBlad(GrupaLog, "Nie udało się wykonać kopii w chmurze: " + ex.Message);
                 return false;
             }
         }
@@ -332,7 +337,7 @@ namespace LoginManagerService.ObslugaBaz
             var options = Options.DajOpcjeZGrupy("CHMURA", baza);
             if (!options.ContainsKey("KLUCZ_KRYPTO"))
             {
-                return "";
+                throw new InvalidOperationException("Nie ustawiono klucza szyfrowania kopii w chmurze");
             }
 
             return CryptoStringHelper.Decrypt(options["KLUCZ_KRYPTO"], _P);

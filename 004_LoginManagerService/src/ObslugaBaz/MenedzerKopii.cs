@@ -145,14 +145,14 @@ namespace LoginManagerService.ObslugaBaz
                 throw new InvalidOperationException("Wykonywanie kopii przez system LoginManager zostało wyłaczone przez administratora");
             }
 
-            // The hour uses the "hh" pattern and a random number from 0 to 9998 is appended. Two
-            // copies started within the same second therefore get different folder names unless
-            // the random values collide.
-            string sufiksSygnatura = DateTime.Now.ToString("yyyyMMdd-hhmmss");
+            // The hour uses the 24-hour "HH" pattern and a random number from 0 to 9998 is
+            // appended. Two copies started within the same second therefore get different folder
+            // names unless the random values collide.
+            string sufiksSygnatura = DateTime.Now.ToString("yyyyMMdd-HHmmss");
             int sufiksLosowaWartosc = random.Next(9999);
             string sufiksKatalogu = sufiksSygnatura + "-" + sufiksLosowaWartosc.ToString(CultureInfo.InvariantCulture);
 
-            // The folder name is "k" + yyyyMMdd-hhmmss + "-" + random number. DajKopieWszystkie
+            // The folder name is "k" + yyyyMMdd-HHmmss + "-" + random number. DajKopieWszystkie
             // and CzyKatalogKopii recognise copies only by this "k" prefix.
             string nazwaKatalogu = prefixKopia + sufiksKatalogu;
             // The temporary folder shares the suffix but starts with "tmp", so listings never pick
@@ -474,8 +474,8 @@ namespace LoginManagerService.ObslugaBaz
                     //Pobranie informacji o katalogu kopii
                     DaneKopii kopia = OdczytajDaneKopiiZKatalogu(katalog);
 
-                    // OdczytajDaneKopiiZKatalogu throws rather than returning null on unreadable
-                    // or invalid metadata, so one bad folder aborts the whole listing.
+                    // OdczytajDaneKopiiZKatalogu returns null on unreadable or invalid metadata,
+                    // so one bad folder is left out of the listing.
                     if (kopia != null)
                     {
                         r.Add(kopia);
@@ -592,20 +592,29 @@ namespace LoginManagerService.ObslugaBaz
             //Odczytanie metadanych
             XmlDocument plikXml = new XmlDocument();
 
-            //Wczytanie pliku z metadanymi
-            plikXml.Load(plikMetadanych);
-            // Metadata is validated against the 1.0 schema before deserialisation. Any validation
-            // error throws instead of returning null.
-            string[] bledyWalidacji = xmlValidator.Validate(plikXml, "MetadaneKopii_1-0.xsd");
-
-            //Sprawdzenie poprawności dokumentu
-            if (bledyWalidacji.Length > 0)
+            Kopia metadaneKopii;
+            try
             {
-                throw new ArgumentException("Błędy walidacji pliku metadanych kopii: " + String.Join("|", bledyWalidacji));
-            }
+                //Wczytanie pliku z metadanymi
+                plikXml.Load(plikMetadanych);
+                // Metadata is validated against the 1.0 schema before deserialisation. A file that
+                // cannot be read or fails validation gives null.
+                string[] bledyWalidacji = xmlValidator.Validate(plikXml, "MetadaneKopii_1-0.xsd");
 
-            //Wczytanie danych
-            Kopia metadaneKopii = xmlCreatorKopia.Create(plikXml);
+                //Sprawdzenie poprawności dokumentu
+                if (bledyWalidacji.Length > 0)
+                {
+                    throw new ArgumentException("Błędy walidacji pliku metadanych kopii: " + String.Join("|", bledyWalidacji));
+                }
+
+                //Wczytanie danych
+                metadaneKopii = xmlCreatorKopia.Create(plikXml);
+            }
+            catch (Exception exc)
+            {
+                Log.Instancja.LogujOstrzezenie(GrupaLog, "Nie można odczytać metadanych kopii: " + sciezkaKatalogu + ", błąd: " + exc.Message);
+                return null;
+            }
 
             //Pobranie nazwy katalogu
             DirectoryInfo di = new DirectoryInfo(sciezkaKatalogu);
@@ -718,6 +727,8 @@ namespace LoginManagerService.ObslugaBaz
             //Kopia archiwalna bazy danych, która ma być pozbawiona danych wrażliwych
             DaneKopii daneKopiiZrodlowej = WykonajKopie(TRodzajKopii.Uzytkownika, "Do przygotowania kopii pozbawionej danych osobowych", false,
                 true, new BazaWSQLServer[] { bazaZrodlowa });
+            if (daneKopiiZrodlowej == null)
+                throw new InvalidOperationException("Nie udało się stworzyć kopii bazy danych. Więcej informacji znajduje się w logu.");
 
             //Kopia archiwalna roboczej bazy danych
             ZrodloBazy zrodloBazyDoKopii = new ZrodloBazy();
@@ -729,8 +740,7 @@ namespace LoginManagerService.ObslugaBaz
             {
                 Log.Instancja.LogujInformacje(GrupaLog, "Tworzenie roboczej bazy danych do usunięcia danych osobowych; nazwa bazy: "
                     + nazwaBazyRoboczej);
-                usuwacBazeRobocza = true;
-                MenedzerBazDanych.Instancja.StworzBazeDanych(zrodloRobocze.ConnectionString);
+                usuwacBazeRobocza = MenedzerBazDanych.Instancja.StworzBazeDanych(zrodloRobocze.ConnectionString);
                 if (!usuwacBazeRobocza)
                 {
                     throw new InvalidOperationException("Nie udało się utworzyć bazy danych, sprawdź uprawnienia w SQL Server");

@@ -27,7 +27,7 @@ namespace LoginManagerService.XML {
     }//Credentials
 
     public override object GetEntity(Uri absoluteUri, string role, Type ofObjectToReturn) {
-      string absolutePath = absoluteUri.AbsolutePath;
+      string absolutePath = absoluteUri.LocalPath;
       Stream stream;
       // A file on disk takes precedence over an embedded resource of the same name.
       if (File.Exists(absolutePath)) {
