@@ -106,6 +106,10 @@ namespace Security.Tests {
 
             Assert.Equal(new[] { "KSIEGI-ODCZYT" }, uprawnienia.Rows.Cast<DataRow>().Select(r => (string)r["Permission"]));
             Assert.Equal("Odczyt ksiąg", uprawnienia.Rows[0]["Description"]);
+
+            // The same right marked not granted directly: one row, not granted.
+            Uprawnienie.ModyfikujUprawnieniaUzytkownika("KSIEGI-ODCZYT", false, "JAN", baza);
+            Assert.Equal(bool.FalseString, Uprawnienie.DajUprawnieniaUzytkownika("JAN", baza).Rows.Find("KSIEGI-ODCZYT")["Given"]);
         }
 
         [Fact]
@@ -196,6 +200,8 @@ namespace Security.Tests {
         public void ImportUprawnienZZaszyfrowanegoPliku() {
             DostepBd baza = serwer.BazaAdministracji;
             string xml = "<NewDataSet><UprawnieniaFirm><Id>FAKTURY</Id><Opis>Faktury</Opis><Specjalne>False</Specjalne>" +
+                "<DataWaznosci>2030-01-01</DataWaznosci><Nadane>True</Nadane><gNazwa>Sprzedaż</gNazwa><gOpis>Dział sprzedaży</gOpis></UprawnieniaFirm>" +
+                "<UprawnieniaFirm><Id>ZAMOWIENIA</Id><Opis>Zamówienia</Opis><Specjalne>False</Specjalne>" +
                 "<DataWaznosci>2030-01-01</DataWaznosci><Nadane>True</Nadane><gNazwa>Sprzedaż</gNazwa><gOpis>Dział sprzedaży</gOpis></UprawnieniaFirm></NewDataSet>";
             string plik = Path.Combine(Pomocnicy.NowyFolder(), "uprawnienia.txt");
             File.WriteAllText(plik, Convert.ToBase64String(new Infra.Kryptografia.RijndaelCrypto(CryptoInit.key, CryptoInit.iv).Cipher(Encoding.Unicode.GetBytes(xml))));
@@ -205,6 +211,11 @@ namespace Security.Tests {
             Assert.Equal("Faktury", Uprawnienie.SzukajUprawnienie("FAKTURY", baza).description);
             Assert.Equal("Dział sprzedaży", Grupa.SzukajGrupa("Sprzedaż", baza).description);
             Assert.Contains("FAKTURY", Uprawnienie.DajUprawnieniaUzytkownika("ADMIN", baza).Rows.Cast<DataRow>().Select(r => (string)r["Permission"]));
+            // The group created by the import takes the rights of both its rows.
+            DataTable czlonkowie = Grupa.DajUzytkownikowGrupy("Sprzedaż", baza);
+            czlonkowie.Rows.Add("JAN");
+            Grupa.ModyfikujUzytkownikowGrupy(czlonkowie, "Sprzedaż", baza);
+            Assert.Contains("ZAMOWIENIA", Uprawnienie.DajUprawnieniaUzytkownika("JAN", baza).Rows.Cast<DataRow>().Select(r => (string)r["Permission"]));
         }
     }
 }

@@ -63,6 +63,50 @@ namespace Security.Tests {
             glowne.Hide();
         }
 
+        /// <summary>Applying the operator's rights leaves ADMIN undeletable, and a user changing their own password must give the current one.</summary>
+        [Fact]
+        public void SlownikUzytkownikowChroniKontoAdminIHasloWlasne() {
+            CryptoInit.Permissions = new Infra.Bezpieczenstwo.Uprawnienia("JAN");
+            try {
+                InfraAdmin.OknoGlowne glowne = OtworzZMenuPrzykladu("Użytkownicy");
+                Form slownik = Okna.Otwarte("FrmSlUzytkownikow");
+                DataGrid siatka = Okna.Pole<DataGrid>(slownik, "dgUzytkownicy");
+                siatka.CurrentRowIndex = Okna.Wiersze(siatka).FindIndex(w => w.StartsWith("ADMIN|"));
+                UserLookup.DajSlownik(baza, null, null, null).ApplyPermissions(CryptoInit.Permissions, new MainMenu());
+                Assert.False(Okna.Pole<Button>(slownik, "btnUsun").Enabled);
+
+                siatka.CurrentRowIndex = Okna.Wiersze(siatka).FindIndex(w => w.StartsWith("JAN|"));
+                Okna.PoKolei(() => {
+                    Form dm = Okna.Otwarte("FrmSlUzytkownikowDM");
+                    if(dm == null) return false;
+                    Okna.Pole<TextBox>(dm, "txtPassword").Text = Okna.Pole<TextBox>(dm, "txtPasswordAgain").Text = "nowe";
+                    Okna.Pole<TextBox>(dm, "txtPrevPassword").Text = "zle";
+                    Okna.Kliknij(dm, "button1");
+                    return true;
+                });
+                Okna.Kliknij(slownik, "btnModyfikuj");
+
+                Assert.True(Uzytkownik.SzukajUzytkownik("JAN", baza).SprawdzHaslo("jan"));
+                slownik.Hide();
+                glowne.Hide();
+            }
+            finally {
+                CryptoInit.Permissions = new Infra.Bezpieczenstwo.Uprawnienia("ADMIN");
+            }
+        }
+
+        /// <summary>Deleting an entry that is not there reports the failure, in each dictionary that deletes by its key.</summary>
+        [Fact]
+        public void UsuniecieNieistniejacegoWpisuZwracaFalse() {
+            foreach(Func<bool> usun in new Func<bool>[] {
+                () => DatabaseDictionary.DajSlownik(baza, new MainMenu()).UsunBaza("Brak"),
+                () => SlTypowUpr.DajSlownik(baza, new MainMenu()).UsunTypUpr("Brak"),
+                () => SlUprawnien.DajSlownik(baza, new MainMenu()).UsunUprawnienie("Brak") }) {
+                Okna.PoKolei();
+                Assert.False(usun());
+            }
+        }
+
         [Fact]
         public void DostepUzytkownikaZmienionyWFrmZarzBazamiDM() {
             ZarzBazami zarz = ZarzBazami.DajSlownik(baza, new MainMenu());

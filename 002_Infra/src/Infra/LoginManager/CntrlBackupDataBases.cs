@@ -91,8 +91,7 @@ namespace Infra.LoginManager
                 // lookup connection is closed first because the overload opens its own connection
                 // and transaction.
                 baza.ZamknijPolaczenie();
-                UsunBaza(bd);
-                return true;
+                return UsunBaza(bd);
             }
             catch
             {

@@ -179,8 +179,7 @@ namespace Infra.LoginManager
                 // connection and a transaction itself.
                 baza.ZamknijPolaczenie();
                 // Usuń znalezioną
-                UsunBaza(usun);
-                return true;
+                return UsunBaza(usun);
             }
             catch
             {

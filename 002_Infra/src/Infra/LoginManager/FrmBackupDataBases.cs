@@ -224,6 +224,7 @@ namespace Infra.LoginManager
             this.Controls.Add(this.dgBazy);
             this.Controls.Add(this.panel1);
             this.Controls.Add(this.txtId);
+            this.KeyPreview = true;
             this.Name = "FrmBackupDataBases";
             this.Text = "Dodatkowe bazy danych do kopii";
             this.Closing += new System.ComponentModel.CancelEventHandler(this.FrmBackupDataBases_Closing);

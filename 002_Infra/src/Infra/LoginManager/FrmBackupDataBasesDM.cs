@@ -102,6 +102,7 @@ namespace Infra.LoginManager
 			this.txtConStr.Location = new System.Drawing.Point(104, 36);
 			this.txtConStr.Multiline = true;
 			this.txtConStr.Name = "txtConStr";
+			this.txtConStr.Required = true;
 			this.txtConStr.Size = new System.Drawing.Size(184, 81);
 			this.txtConStr.TabIndex = 2;
 			this.txtConStr.Text = "";

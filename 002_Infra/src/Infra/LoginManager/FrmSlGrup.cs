@@ -267,12 +267,15 @@ namespace Infra.LoginManager
                 // Scans for the row whose Name equals the found group's, then moves the grid
                 // cursor to it.
                 int i = 0;
-                while (DaneTabeli.Rows[i]["Name"].ToString() != znaleziony.name && i < DaneTabeli.Rows.Count)
+                while (i < DaneTabeli.Rows.Count && DaneTabeli.Rows[i]["Name"].ToString() != znaleziony.name)
                 {
                     i++;
                 }
-                dgGrupy.CurrentRowIndex = i;
-                dgGrupy.Select(i);
+                if (i < DaneTabeli.Rows.Count)
+                {
+                    dgGrupy.CurrentRowIndex = i;
+                    dgGrupy.Select(i);
+                }
             }
         }
 

@@ -800,8 +800,7 @@ namespace Infra.LoginManager
                 // The connection is closed before the overload runs, because that overload opens
                 // its own connection and transaction.
                 baza.ZamknijPolaczenie();
-                UsunGrupa(grupa);
-                return true;
+                return UsunGrupa(grupa);
             }
             catch
             {
@@ -870,6 +869,8 @@ namespace Infra.LoginManager
         public void ModyfikujGrupa(string name)
         {
             Grupa grupa = Grupa.SzukajGrupa(name, baza);
+            if (grupa == null)
+                return;
             frmDM.ModyfikujGrupa(grupa);
             frmDM.ShowDialog();
             while (frmDM.Visible)

@@ -265,7 +265,8 @@ namespace Infra.LoginManager
 			Menu = menu.CloneMenu();
 
 			btnDodaj.Enabled = true;
-			btnUsun.Enabled = true;
+			// Delete and edit follow the current login, so protected accounts stay protected.
+			txtLogin_TextChanged(this, EventArgs.Empty);
 		}
 
 		private void btnUsun_Click(object sender, System.EventArgs e)
@@ -341,10 +342,13 @@ namespace Infra.LoginManager
 				DataTable dt = (DataTable)dgUzytkownicy.DataSource;
 				dt.Rows.Find(tmp.login);
 				int i = 0;
-				while (dt.Rows[i]["Login"].ToString() != tmp.login && i < dt.Rows.Count)
+				while (i < dt.Rows.Count && dt.Rows[i]["Login"].ToString() != tmp.login)
 					i++;
-				dgUzytkownicy.CurrentRowIndex = i;
-				dgUzytkownicy.Select(i);
+				if (i < dt.Rows.Count)
+				{
+					dgUzytkownicy.CurrentRowIndex = i;
+					dgUzytkownicy.Select(i);
+				}
 			}
 		}
 

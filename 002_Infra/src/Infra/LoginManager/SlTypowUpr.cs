@@ -88,8 +88,7 @@ namespace Infra.LoginManager
 				// connection and transaction. When no row matches, typUpr is null and the overload
 				// reports the failure itself.
 				this.baza.ZamknijPolaczenie();
-				this.UsunTypUpr(typUpr);
-				return true;}
+				return this.UsunTypUpr(typUpr);}
 			catch
 			{
 				this.baza.ZamknijPolaczenie();

@@ -89,8 +89,7 @@ namespace Infra.LoginManager
                 // The connection is closed before the overload, which opens its own connection and
                 // transaction. The lookup therefore runs outside that transaction.
                 baza.ZamknijPolaczenie();
-                UsunUprawnienie(uprawnienie);
-                return true;
+                return UsunUprawnienie(uprawnienie);
             }
             catch
             {

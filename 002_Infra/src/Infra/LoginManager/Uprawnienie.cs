@@ -214,8 +214,11 @@ namespace Infra.LoginManager
             }
 
             // The SQL union removes only rows that are equal in every column. The same permission
-            // reached through the user and through a group, with different Given or ExpiryDate,
-            // gives two rows, and setting this key then throws.
+            // reached through the user and through a group with different Given gives two rows;
+            // the granted one is dropped, so a right marked not granted wins.
+            foreach (DataRow row in tabela.Rows.Cast<DataRow>().Where(r => (string)r["Given"] == bool.TrueString
+                && tabela.Rows.Cast<DataRow>().Count(d => (string)d["Permission"] == (string)r["Permission"]) > 1).ToList())
+                tabela.Rows.Remove(row);
             tabela.PrimaryKey = new[]{tabela.Columns["Permission"]};
 
             return UsunPrzeterminowane(tabela);

@@ -90,8 +90,7 @@ namespace Infra.LoginManager
 			{
 				Uzytkownik uzytkownik = Uzytkownik.SzukajUzytkownik(login, baza);
 				baza.ZamknijPolaczenie();
-				this.UsunUzytkownik(uzytkownik);
-				return true;
+				return this.UsunUzytkownik(uzytkownik);
 			}
 			catch
 			{
@@ -222,7 +221,7 @@ namespace Infra.LoginManager
 			baza.OtworzTransakcje();
 			try
 			{
-				if (!Uzytkownik.SzukajUzytkownik(uzytkownik.login, baza).SprawdzHaslo(haslo)&&CryptoInit.Permissions.Login != "INFRA"&&CryptoInit.Permissions.Login != "ADMIN"&&CryptoInit.Permissions.Login != uzytkownik.login)
+				if (!Uzytkownik.SzukajUzytkownik(uzytkownik.login, baza).SprawdzHaslo(haslo)&&CryptoInit.Permissions.Login != "INFRA"&&CryptoInit.Permissions.Login != "ADMIN")
 				{
 					MessageBox.Show("Błędne hasło użytkownika", "Błąd", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 					baza.ZamknijTransakcje(false);

@@ -36,7 +36,8 @@ namespace Infra.LoginManager
 		internal void ApplyPermissions(Infra.Bezpieczenstwo.Uprawnienia upr, MainMenu menu)
 		{
 			btnDodaj.Enabled = true;
-			btnUsun.Enabled = true;
+			// Delete and edit follow the current login, so protected accounts stay protected.
+			txtLogin_TextChanged(this, EventArgs.Empty);
 		}
 		/// <summary>
 		/// Clean up any resources being used.

@@ -303,6 +303,7 @@ namespace Infra.LoginManager
                 baza.PolBezW("update Logins set Password=@0 where Login=@1", Convert.ToBase64String(tekstDoSzyfr1),
                     DbType.String, Convert.ToBase64String(tekstDoSzyfr1).Length, Convert.ToBase64String(tekstDoSzyfr2),
                     DbType.String, Convert.ToBase64String(tekstDoSzyfr2).Length);
+                this.password = newPassword;
             }
         }
     }

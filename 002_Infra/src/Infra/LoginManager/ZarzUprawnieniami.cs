@@ -280,9 +280,10 @@ namespace Infra.LoginManager
                     }
 
 
-                    // This also matches a group just created above, so with both options on a new
-                    // group is given the same permission a second time.
-                    if(group != null && groupName.Length > 0 && uaktualniacIstniejaceGrupy)
+                    // A group that did not exist before the import (visited) also takes the
+                    // permissions of its later rows. With both options on, a new group is given
+                    // the same permission a second time, which leaves one row.
+                    if(group != null && groupName.Length > 0 && (uaktualniacIstniejaceGrupy || Equals(visited[groupName], false)))
                     {
                         Uprawnienie.ModyfikujUprawnieniaGrupy(upr.permission, group.name, baza);
                     }

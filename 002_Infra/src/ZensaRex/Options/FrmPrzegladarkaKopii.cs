@@ -129,13 +129,14 @@ namespace ZensaRex.Options
             if(sfd.ShowDialog(this) == System.Windows.Forms.DialogResult.OK)
             {
                 SplashDialog scr = null;
+                FtpClient client = null;
                 try
                 {
                     String baseText = "Proszę czekać, pobieram plik kopii. \nPobrano: ";
                     scr = new SplashDialog("Pobieranie", baseText + "0 bajtów - 0%");
                     scr.Show();
 
-                    FtpClient client = new FtpClient(SerwerFTP, LoginFTP, HasloFTP);
+                    client = new FtpClient(SerwerFTP, LoginFTP, HasloFTP);
                     client.Config.EncryptionMode = FtpEncryptionMode.Explicit;
                     client.Connect();
                     try
@@ -158,7 +159,7 @@ namespace ZensaRex.Options
                         {
                             scr.ChangeText(baseText + p.TransferredBytes + " - " + (int)p.Progress + "%");
                         });
-                        client.DownloadStream(file, fi.Name, 0, postep, 0);
+                        client.DownloadStream(file, lstKopie.SelectedItem + ".crypto", 0, postep, 0);
                     }
 
                     client.Disconnect();
@@ -166,7 +167,8 @@ namespace ZensaRex.Options
 
                     scr.ChangeText("Odszyfrowuję plik kopii");
 
-                    DecryptFile(fi.FullName, sfd.FileName);
+                    if (!DecryptFile(fi.FullName, sfd.FileName))
+                        throw new InvalidOperationException("Nie udało się odszyfrować pliku kopii. Sprawdź klucz szyfrowania.");
                     fi.Delete();
 
                     scr.Close();
@@ -176,6 +178,7 @@ namespace ZensaRex.Options
                 catch(Exception ex)
                 {
                     if (scr != null) scr.Close();
+                    if (client != null) client.Dispose();
                     OknaDialogowe.ErrorSzablon("Wystąpiły błędy podczas pobierania pliku kopii", "Błąd", ex);
                 }
             }
