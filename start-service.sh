@@ -5,7 +5,7 @@
 set -u
 cd "$(dirname "$0")"
 dane=${SECURITY_DATA:-/tmp/security-sql}
-bin=004_LoginManagerService/bin/Debug/net48
+bin=LoginManagerService/bin/Debug/net48
 export MONO_IOMAP=all
 mono stubs/SqlServerStandIn/bin/Debug/net48/SqlServerStandIn.exe 14330 "$dane" InfraSecurity & sql=$!
 mono stubs/EUslugi/bin/Debug/net48/EUslugi.exe 14332 stubs/EUslugi/bin/Debug/net48/wersje.txt & eu=$!

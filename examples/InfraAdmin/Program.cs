@@ -1,4 +1,4 @@
-// Example host: does the part of the administration program that opens the 002_Infra dialogs, and no more.
+// Example host: does the part of the administration program that opens the Infra dialogs, and no more.
 // Usage: InfraAdmin.exe "<connection string>" [operator login]
 using System;
 using System.Windows.Forms;
