@@ -341,7 +341,7 @@ namespace LoginManagerService.Harmonogram
                                                .WithIdentity(TriggerKonfiguracjaHarmonogramu)
                                                .ForJob(JobKonfiguracjaHarmonogramuKlucz)
                                                .StartAt(DateTimeOffset.Now.Add(opoznienie))
-                                               .UsingJobData("NumerProbyKonfiguracji", numerProby)
+                                               .UsingJobData(JobKonfiguracjaHarmonogramu.DaneNumerProby, numerProby)
                                                .Build();
                     ZarejestrujTrigger(scheduler, newTrigger);
                 }
@@ -654,7 +654,7 @@ namespace LoginManagerService.Harmonogram
                                                .WithIdentity(TriggerUruchomienieSHWS)
                                                .ForJob(JobUruchomienieSHWSKlucz)
                                                .StartAt(DateTimeOffset.Now.Add(opoznienie))
-                                               .UsingJobData("NumerProbySHWS", numerProby)
+                                               .UsingJobData(JobUruchomienieSHWS.DaneNumerProby, numerProby)
                                                .Build();
                     ZarejestrujTrigger(scheduler, newTrigger);
                 }
