@@ -241,11 +241,10 @@ namespace Infra.LoginManager
             Bitmap imageCritical = ZensaRex.Properties.Resources.Critical;
 
             Hashtable imageMap = new Hashtable();
-            // Keys are values of the Type column: 1 shows the information icon, 50 the warning, 90
-            // the critical icon.
-            imageMap.Add(1, imageInfo);
-            imageMap.Add(50, imageWarning);
-            imageMap.Add(90, imageCritical);
+            // Keys are values of the Type column.
+            imageMap.Add(CntrlMessageLog.TypWpisuInformacja, imageInfo);
+            imageMap.Add(CntrlMessageLog.TypWpisuOstrzezenie, imageWarning);
+            imageMap.Add(CntrlMessageLog.TypWpisuBlad, imageCritical);
             // Show only the icon, not the number.
             ipTypeColumn.ImageAndText = false;
             ipTypeColumn.ImageMap = imageMap;
