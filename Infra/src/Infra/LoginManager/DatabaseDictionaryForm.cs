@@ -352,7 +352,7 @@ namespace Infra.LoginManager
 			// which goes through the hide-only Closing.
 			if (e.KeyChar == '\r')
 				this.ProcessTabKey(true);
-			if (e.KeyChar == 27)
+			if (e.KeyChar == (char)Keys.Escape)
 				this.Close();
 		}
 	}

@@ -376,13 +376,13 @@ namespace Infra.LoginManager
         private void DatabaseSearchForm_KeyPress(object sender, KeyPressEventArgs e)
         {
             // Jeżeli naciśnięto enter 
-            if (e.KeyChar == 13)
+            if (e.KeyChar == (char)Keys.Enter)
             {
                 // Przejdź do następnego pola uzależnionego od tabulacji, prawda= idź w przód
                 ProcessTabKey(true);
             }
             // Jeżeli naciśnięto escape
-            if (e.KeyChar == 27)
+            if (e.KeyChar == (char)Keys.Escape)
             {
                 // Zamknij okno
                 Close();

@@ -267,11 +267,11 @@ namespace Infra.LoginManager
         {
             // Enter moves focus to the next control. Escape closes, which through the Closing
             // handler only hides the form.
-            if (e.KeyChar == (char)13)
+            if (e.KeyChar == (char)Keys.Enter)
             {
                 ProcessTabKey(true);
             }
-            else if (e.KeyChar == (char)27)
+            else if (e.KeyChar == (char)Keys.Escape)
             {
                 Close();
             }

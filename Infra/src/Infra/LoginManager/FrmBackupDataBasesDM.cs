@@ -270,7 +270,7 @@ namespace Infra.LoginManager
 		{
 			if (e.KeyChar == '\r')
 				this.ProcessTabKey(true);
-			if (e.KeyChar == 27)
+			if (e.KeyChar == (char)Keys.Escape)
 				this.Close();
 		}
 

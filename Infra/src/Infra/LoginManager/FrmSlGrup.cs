@@ -283,11 +283,11 @@ namespace Infra.LoginManager
         {
             // Escape goes through Close, which Closing turns into hiding. Enter moves focus the
             // way Tab does.
-            if (e.KeyChar == 27)
+            if (e.KeyChar == (char)Keys.Escape)
             {
                 Close();
             }
-            if (e.KeyChar == 13)
+            if (e.KeyChar == (char)Keys.Enter)
             {
                 ProcessTabKey(true);
             }

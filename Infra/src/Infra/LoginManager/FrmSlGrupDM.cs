@@ -236,11 +236,11 @@ namespace Infra.LoginManager
 
         private void FrmSlGrupDM_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
         {
-            if (e.KeyChar == 27)
+            if (e.KeyChar == (char)Keys.Escape)
                 Close();
-            // KeyPreview lets the form see keys first. Enter (13) moves focus to the next control
-            // instead of pressing Ok, and Esc (27) closes the form.
-            if (e.KeyChar == 13)
+            // KeyPreview lets the form see keys first. Enter moves focus to the next control
+            // instead of pressing Ok, and Esc closes the form.
+            if (e.KeyChar == (char)Keys.Enter)
                 ProcessTabKey(true);
 
 
@@ -461,10 +461,10 @@ namespace Infra.LoginManager
 
         private void FrmSlGrupS_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
         {
-            // Enter (13) moves to the next control and Esc (27) closes the form.
-            if (e.KeyChar == 13)
+            // Enter moves to the next control and Esc closes the form.
+            if (e.KeyChar == (char)Keys.Enter)
                 ProcessTabKey(true);
-            if (e.KeyChar == 27)
+            if (e.KeyChar == (char)Keys.Escape)
                 Close();
         }
 

@@ -144,5 +144,5 @@ namespace Infra.LoginManager
 			this.control.UkryjSlownik();}
 		private void FrmSlTypowUpr_KeyPress(object sender, KeyPressEventArgs e)
 		{
-			if(e.KeyChar==13)this.ProcessTabKey(true);
-			if(e.KeyChar==27)this.Close();}}}
+			if(e.KeyChar==(char)Keys.Enter)this.ProcessTabKey(true);
+			if(e.KeyChar==(char)Keys.Escape)this.Close();}}}

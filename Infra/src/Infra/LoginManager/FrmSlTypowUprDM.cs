@@ -143,5 +143,5 @@ namespace Infra.LoginManager
 		private void FrmSlTypowUprDM_KeyPress(object sender, KeyPressEventArgs e)
 		{
 			// Enter moves focus to the next control. Esc closes the dialog.
-			if(e.KeyChar==13)this.ProcessTabKey(true);
-			if(e.KeyChar==27)this.Close();}}}
+			if(e.KeyChar==(char)Keys.Enter)this.ProcessTabKey(true);
+			if(e.KeyChar==(char)Keys.Escape)this.Close();}}}

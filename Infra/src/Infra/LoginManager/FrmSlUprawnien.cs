@@ -178,5 +178,5 @@ namespace Infra.LoginManager
 		private void FrmSlUprawnien_KeyPress(object sender, KeyPressEventArgs e)
 		{
 			// Esc leads to Closing, which only hides. Enter moves focus like Tab.
-			if(e.KeyChar==27)Close();
-			if(e.KeyChar==13)this.ProcessTabKey(true);}}}
+			if(e.KeyChar==(char)Keys.Escape)Close();
+			if(e.KeyChar==(char)Keys.Enter)this.ProcessTabKey(true);}}}

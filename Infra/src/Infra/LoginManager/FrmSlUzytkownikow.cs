@@ -380,9 +380,9 @@ namespace Infra.LoginManager
 
 		private void FrmSlUzytkownikow_KeyPress(object sender, KeyPressEventArgs e)
 		{
-			// With KeyPreview on, Escape (27) closes the form and Enter (13) moves focus like Tab.
-			if (e.KeyChar == 27) Close();
-			if (e.KeyChar == 13) this.ProcessTabKey(true);
+			// With KeyPreview on, Escape closes the form and Enter moves focus like Tab.
+			if (e.KeyChar == (char)Keys.Escape) Close();
+			if (e.KeyChar == (char)Keys.Enter) this.ProcessTabKey(true);
 		}
 	}
 }

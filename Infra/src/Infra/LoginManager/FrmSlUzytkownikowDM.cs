@@ -448,8 +448,8 @@ namespace Infra.LoginManager
 
 		private void FrmSlUzytkownikowDM_KeyPress(object sender, KeyPressEventArgs e)
 		{
-			if (e.KeyChar == 13) this.ProcessTabKey(true);
-			if (e.KeyChar == 27) Close();
+			if (e.KeyChar == (char)Keys.Enter) this.ProcessTabKey(true);
+			if (e.KeyChar == (char)Keys.Escape) Close();
 		}
 	}
 }

@@ -185,7 +185,7 @@ namespace Infra.LoginManager
 
 		private void FrmZarzBazami_KeyPress(object sender, KeyPressEventArgs e)
 		{
-			if (e.KeyChar == 27) Close();
+			if (e.KeyChar == (char)Keys.Escape) Close();
 		}
 	}
 }

@@ -255,7 +255,7 @@ namespace Infra.LoginManager
 
 		private void FrmZarzGrupami_KeyPress(object sender, KeyPressEventArgs e)
 		{
-			if (e.KeyChar == 27) Close();
+			if (e.KeyChar == (char)Keys.Escape) Close();
 		}
 	}
 }

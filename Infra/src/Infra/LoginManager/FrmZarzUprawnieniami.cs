@@ -1391,17 +1391,17 @@ namespace Infra.LoginManager
     }
     
     /// <summary>
-    /// KeyPreview is on, so the form sees these keys before the focused control does. Enter (13)
-    /// moves focus to the next control, and Escape (27) goes through the cancelled close.
+    /// KeyPreview is on, so the form sees these keys before the focused control does. Enter
+    /// moves focus to the next control, and Escape goes through the cancelled close.
     /// </summary>
     private void FrmZarzUprawnieniami_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
     {      
-      if (e.KeyChar == (char)13)
+      if (e.KeyChar == (char)System.Windows.Forms.Keys.Enter)
       {
         this.ProcessTabKey(true);
       }
 
-      if (e.KeyChar == (char)27)
+      if (e.KeyChar == (char)System.Windows.Forms.Keys.Escape)
       {
         Close();
       }

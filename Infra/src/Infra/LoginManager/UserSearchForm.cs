@@ -300,11 +300,11 @@ namespace Infra.LoginManager
 
 		private void UserSearchForm_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
 		{
-			if (e.KeyChar==(char)13)
+			if (e.KeyChar==(char)Keys.Enter)
 			{
 				this.ProcessTabKey(true);
 			}
-			if (e.KeyChar==(char)27)
+			if (e.KeyChar==(char)Keys.Escape)
 			{
 				this.Close();
 			}
