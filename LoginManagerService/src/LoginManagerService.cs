@@ -78,7 +78,7 @@ namespace LoginManagerService {
 
 				string nazwaPodkataloguSHWS = "SHWS";
 				string sciezkaDoPlikowSHWS = Path.Combine(miejsceUruchomienia, nazwaPodkataloguSHWS);
-				SelfHostedWebServer.MenedzerSHWebServer.Instancja.Konifiguruj(sciezkaDoPlikowSHWS, baza);
+				SelfHostedWebServer.MenedzerSHWebServer.Instancja.Konfiguruj(sciezkaDoPlikowSHWS, baza);
 
 				// The scheduler is started last, once every manager its jobs may use has been
 				// configured.

@@ -784,15 +784,15 @@ namespace LoginManagerService.Aktualizacje
         {
             EUslugiLogSoapClient ws = new EUslugiLogSoapClient();
             var licencja = MenedzerLicencji.Instanacja(LoginManagerService._baza).DajLicencjeInfra();
-            string guidLicenjiInfra0 = null;
+            string idLicencjiInfra = null;
             if (licencja != null)
-                guidLicenjiInfra0 = licencja.IdLicencji;
+                idLicencjiInfra = licencja.IdLicencji;
 
             DaneWersji bieżacaWersja = DajBiezacaWersjeSystemu();
-            string guidWersjiBiezacejLicencji0 = null;
+            string wersjaKlienta = null;
             if (bieżacaWersja != null)
             {
-                guidWersjiBiezacejLicencji0 = bieżacaWersja.WersjaAplikacji.ToString();
+                wersjaKlienta = bieżacaWersja.WersjaAplikacji.ToString();
             }
 
             DateTime? instalowacAutomatycznieDo = MenedzerLicencji.Instanacja(LoginManagerService._baza).InstalowanieAktualizacjiDostepneDoDnia();
@@ -802,10 +802,10 @@ namespace LoginManagerService.Aktualizacje
             {
                 // If either server call fails, both cached results are cleared, so callers never
                 // get a mix of old and new answers.
-                najnowszaWersjaInfraWS = ws.DajNajnowszaWersjeZData(IdProgramuNaSerwerzeInfra, guidLicenjiInfra0, guidWersjiBiezacejLicencji0);
+                najnowszaWersjaInfraWS = ws.DajNajnowszaWersjeZData(IdProgramuNaSerwerzeInfra, idLicencjiInfra, wersjaKlienta);
                 if (instalowacAutomatycznieDo.HasValue)
                 {
-                    najnowszaWersjaWgLicencjiInfraWS = ws.DajNajnowszaWersjeDoDaty(IdProgramuNaSerwerzeInfra, instalowacAutomatycznieDo.Value, guidLicenjiInfra0, guidWersjiBiezacejLicencji0);
+                    najnowszaWersjaWgLicencjiInfraWS = ws.DajNajnowszaWersjeDoDaty(IdProgramuNaSerwerzeInfra, instalowacAutomatycznieDo.Value, idLicencjiInfra, wersjaKlienta);
                 }
                 else
                 {

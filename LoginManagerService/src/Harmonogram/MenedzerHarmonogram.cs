@@ -19,7 +19,7 @@ namespace LoginManagerService.Harmonogram
         public static readonly MenedzerHarmonogram Instancja = new MenedzerHarmonogram();
 
         public const string GrupaLogKonserwacja = "Konserwacja";
-        private const string JobKopiaBazDancyh = "KopiaBazDanych";
+        private const string JobKopiaBazDanych = "KopiaBazDanych";
         private const string JobAutoInstalacjaWersji = "AutoInstalacjaWersji";
         private const string JobKonfiguracjaHarmonogramuKlucz = "KonfiguracjaHarmonogramu";
 
@@ -281,7 +281,7 @@ namespace LoginManagerService.Harmonogram
 
                 // The full exception, not just its message, goes to the log text here.
                 string info = string.Format("Nie udało się ustawić harmonogramu zadań odczytywanego z bazy danych (zadania \"{0}\" i \"{1}\"). Najczęstsza przyczyna: serwer bazy danych nie pracuje w momencie uruchomienia usługi. Numer próby: {2}. Kolejna próba za {3:0.##} min. Błąd: {4}",
-                                            JobKopiaBazDancyh, JobAutoInstalacjaWersji, numerProby, opoznienie.TotalMinutes, blad);
+                                            JobKopiaBazDanych, JobAutoInstalacjaWersji, numerProby, opoznienie.TotalMinutes, blad);
 
                 //logujemy pierwsze trzy wystąpienia i kolejne co 4 wystąpienie - żeby nie zaśmiecać logów
                 bool logujError = numerProby <= MaxBledowUruchomieniaSHWS || numerProby % 4 == 0;
@@ -418,14 +418,14 @@ namespace LoginManagerService.Harmonogram
                 string czestotliwosc = DajWyrazenieCron(opcjeHarmonogramu.HarmonogramKopiiCzestotliwosc);
 
                 // The job is created only once; later calls only replace its trigger.
-                IJobDetail jobBackup = scheduler.GetJobDetail(new JobKey(JobKopiaBazDancyh)).GetAwaiter().GetResult();
+                IJobDetail jobBackup = scheduler.GetJobDetail(new JobKey(JobKopiaBazDanych)).GetAwaiter().GetResult();
 
                 //nie mamy jeszcze joba backupu
                 if (jobBackup == null)
                 {
                     // Ustawianie zadania wykonywania kopii bazy danych
                     jobBackup = JobBuilder.Create<JobKopiaBazyDanych>()
-                   .WithIdentity(JobKopiaBazDancyh)
+                   .WithIdentity(JobKopiaBazDanych)
                    .StoreDurably()
                    .Build();
                     scheduler.AddJob(jobBackup, replace: true, storeNonDurableWhileAwaitingScheduling: true).GetAwaiter().GetResult();

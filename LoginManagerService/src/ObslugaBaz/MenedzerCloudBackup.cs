@@ -172,8 +172,8 @@ namespace LoginManagerService.ObslugaBaz
 
                 string kth = MenedzerLicencji.Instanacja(LoginManagerService._baza).DajLicencjeInfra().IdLicencji;
 
-                bool czyUplodad = UploadFile(zaszyfrowanyPlik, kth, kopia.Metadane.Data, CBKLight);
-                if (!czyUplodad)
+                bool czyUpload = UploadFile(zaszyfrowanyPlik, kth, kopia.Metadane.Data, CBKLight);
+                if (!czyUpload)
                 {
                     Log.Instancja.LogujBlad(GrupaLog, "Nie udało się wysłać pliku kopii na serwer INFRA");
                 }
@@ -192,7 +192,7 @@ namespace LoginManagerService.ObslugaBaz
                 }
 
 
-                return czyUplodad;
+                return czyUpload;
             }
             catch (Exception ex)
             {
@@ -362,8 +362,8 @@ namespace LoginManagerService.ObslugaBaz
 
                 using (var inStream = File.OpenRead(inFile))
                 {
-                    using (var outSteram = File.OpenWrite(outFile))
-                    using (var cstream = new System.Security.Cryptography.CryptoStream(outSteram, myRijndael.CreateEncryptor(),
+                    using (var outStream = File.OpenWrite(outFile))
+                    using (var cstream = new System.Security.Cryptography.CryptoStream(outStream, myRijndael.CreateEncryptor(),
                         System.Security.Cryptography.CryptoStreamMode.Write))
                     {
                         int numberOfBytesToRead = inStream.Read (dataToRead, 0, readChunkSize);

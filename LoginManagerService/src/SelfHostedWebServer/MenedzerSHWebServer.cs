@@ -26,7 +26,7 @@ namespace LoginManagerService.SelfHostedWebServer
         /// This must be called before any other instance member, because shwsAppDomain is otherwise
         /// null.
         /// </summary>
-        public void Konifiguruj(string katalogSHWS, DostepBd baza)
+        public void Konfiguruj(string katalogSHWS, DostepBd baza)
         {
             this.katalogSHWS = katalogSHWS;
             this.baza = baza;
