@@ -334,15 +334,14 @@ namespace Infra.LoginManager
 
 		private void btnSzukaj_Click(object sender, System.EventArgs e)
 		{
-			Uzytkownik tmp;
-			tmp = control.SelectUser();
+			Uzytkownik wybrany = control.SelectUser();
 			this.UstawDane(control.OdswiezDane());
-			if (tmp != null)
+			if (wybrany != null)
 			{
 				DataTable dt = (DataTable)dgUzytkownicy.DataSource;
-				dt.Rows.Find(tmp.login);
+				dt.Rows.Find(wybrany.login);
 				int i = 0;
-				while (i < dt.Rows.Count && dt.Rows[i]["Login"].ToString() != tmp.login)
+				while (i < dt.Rows.Count && dt.Rows[i]["Login"].ToString() != wybrany.login)
 					i++;
 				if (i < dt.Rows.Count)
 				{

@@ -81,7 +81,7 @@ namespace Infra.LoginManager
             return tabela;
         }
 
-        static DataTable deszyfrujTabeleOkrojona2(DataTable tabelaOrg)
+        static DataTable deszyfrujTabeleLogin(DataTable tabelaOrg)
         {
             DataTable tabela = new DataTable("Uzytkownicy");
 
@@ -267,7 +267,7 @@ namespace Infra.LoginManager
 
         public static DataTable DajUzytkownikWszyscyLogin(Infra.Bazy.DostepBd baza)
         {
-            DataTable dane = deszyfrujTabeleOkrojona2(baza.PolDajDT_DA("select Login from Logins", "Uzytkownicy"));
+            DataTable dane = deszyfrujTabeleLogin(baza.PolDajDT_DA("select Login from Logins", "Uzytkownicy"));
 
             DataView view = dane.DefaultView;
             view.Sort = "Login";
