@@ -1,24 +1,3 @@
-using EUslugiSvc;
-using ZensaRex;
-using LoginManagerService.EUslugiSvc;
-using LoginManagerServiceContracts;
-using System.Data.SqlClient;
-using System.Net.NetworkInformation;
-using System.ServiceModel;
-using System.ServiceModel.Description;
-using System.ServiceProcess;
-using System.IO.Compression;
-using WSInfraLicencje;
-using System.Xml.Serialization;
-using Quartz;
-using Quartz.Impl;
-using System.Security.Cryptography;
-using InfraAktualizacjaContracts;
-using System.Net.Sockets;
-using ICSharpCode.SharpZipLib.Zip;
-using FluentFTP;
-using System.Configuration.Install;
-
 namespace LoginManagerService
 {
     /// <summary>
