@@ -865,8 +865,6 @@ namespace LoginManagerService.Aktualizacje
 
             Log.Instancja.LogujInformacje(GrupaLogAktualizacja, "Rozpoczynanie pobierania wersji z serwera aktualizacji: " + wersja + " z dnia " + dataWersji.ToShortDateString());
 
-            string czas = DateTime.Now.ToString("yyyyMMdd-hhmmss");
-            int losowa = random.Next(9999);
             string katTymczasowy = "tmpdl-" + dataWersji.ToString("yyyyMMdd") + "-" + wersja;
             string sciezkaKatTymczasowego = Path.Combine(katalogPrzechowywaniaWersji, katTymczasowy);
 
@@ -993,7 +991,7 @@ namespace LoginManagerService.Aktualizacje
                     wynik = true;
             }
 
-            return wynik;;
+            return wynik;
         }
 
         private string DajPrefixKataloguDlaStanu(StanWersji stan)

@@ -182,7 +182,7 @@ namespace Infra.LoginManager
             // Maps each group name in the file to whether it already existed before the import;
             // duplicate names make Add throw and are skipped by the catch.
             Hashtable visited = new Hashtable();
-            Kryptografia.RijndaelCrypto VIRefDataKeysService = new Kryptografia.RijndaelCrypto(CryptoInit.key, CryptoInit.iv);
+            Kryptografia.RijndaelCrypto crypto = new Kryptografia.RijndaelCrypto(CryptoInit.key, CryptoInit.iv);
             System.Data.DataSet dataSet = new DataSet();
             string strFileContent = "";
             System.IO.StreamReader sr = new System.IO.StreamReader(plik);
@@ -190,7 +190,7 @@ namespace Infra.LoginManager
             sr.Close();
             // The file holds Base64 text that is decrypted with the shared key and IV, decoded as
             // UTF-16 and trimmed before being parsed as XML.
-            strFileContent = Strings.Obetnij(System.Text.Encoding.Unicode.GetString(VIRefDataKeysService.DeCipher(Convert.FromBase64String(strFileContent))));
+            strFileContent = Strings.Obetnij(System.Text.Encoding.Unicode.GetString(crypto.DeCipher(Convert.FromBase64String(strFileContent))));
             dataSet.ReadXml(new System.IO.StringReader(strFileContent));
             dataSet.GetXml();
             foreach (DataRow row in dataSet.Tables["UprawnieniaFirm"].Rows)
