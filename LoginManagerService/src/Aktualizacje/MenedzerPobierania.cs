@@ -65,7 +65,7 @@ namespace LoginManagerService.Aktualizacje
         /// <summary>
         /// Instancja singletona menedżera pobierania
         /// </summary>
-        public static readonly MenedzerPobierania Instanacja = new MenedzerPobierania();
+        public static readonly MenedzerPobierania Instancja = new MenedzerPobierania();
 
         /// <summary>
         /// Pobiera plik wersji z serwera - rozpoczyna proces pobierania w nowym wątku

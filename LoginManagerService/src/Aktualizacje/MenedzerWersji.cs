@@ -868,13 +868,13 @@ namespace LoginManagerService.Aktualizacje
             string katTymczasowy = "tmpdl-" + dataWersji.ToString("yyyyMMdd") + "-" + wersja;
             string sciezkaKatTymczasowego = Path.Combine(katalogPrzechowywaniaWersji, katTymczasowy);
 
-            MenedzerPobierania.Instanacja.PobierzPlikWersjiWNowymWatku(sciezkaKatTymczasowego, wersja, dataWersji, urlWersji);
+            MenedzerPobierania.Instancja.PobierzPlikWersjiWNowymWatku(sciezkaKatTymczasowego, wersja, dataWersji, urlWersji);
             
         }
 
         public StanPobieraniaWersji DajStanPobieraniaWersji()
         {
-            return MenedzerPobierania.Instanacja.StanPobierania;
+            return MenedzerPobierania.Instancja.StanPobierania;
         }
 
         public bool CzyMoznaRozpoczacPobieranieAktualizacji()
