@@ -287,15 +287,15 @@ namespace Infra.LoginManager
                 {
                     if (this.DopiszZmienBaze != null)
                     {
-                        BazaEventArgs Bara = new BazaEventArgs(nowa, false);
+                        BazaEventArgs arg = new BazaEventArgs(nowa, false);
                         // Exceptions thrown by a subscriber are swallowed, and the list is still
                         // refreshed.
                         try
                         {
-                            DopiszZmienBaze(this, Bara);
+                            DopiszZmienBaze(this, arg);
                             // A subscriber vetoes by setting Anuluj, and then the earlier record
                             // is written back.
-                            if (Bara.Anuluj)
+                            if (arg.Anuluj)
                             {
                                 control.ModyfikujBaza(stara);
                             }
@@ -317,11 +317,11 @@ namespace Infra.LoginManager
             {
                 if (this.DopiszZmienBaze != null)
                 {
-                    BazaEventArgs Bara = new BazaEventArgs(Dopisany, false);
+                    BazaEventArgs arg = new BazaEventArgs(Dopisany, false);
                     try
                     {
-                        DopiszZmienBaze(this, Bara);
-                        if (Bara.Anuluj)
+                        DopiszZmienBaze(this, arg);
+                        if (arg.Anuluj)
                         {
                             // On a veto the newly added record is deleted again.
                             control.UsunBaza(Dopisany);

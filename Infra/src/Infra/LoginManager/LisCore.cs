@@ -791,25 +791,25 @@ namespace Infra.LoginManager
 
         public static DataTable DajBazaWszystkie(Infra.Bazy.DostepBd baza)
         {
-            DataTable dani;
-            dani = DeszyfrujTabele(baza.PolDajDT_DA("select * from DataBases", "Bazy"));
+            DataTable dane;
+            dane = DeszyfrujTabele(baza.PolDajDT_DA("select * from DataBases", "Bazy"));
             // Setting the primary key throws if two rows decipher to the same Id.
-            dani.PrimaryKey = new DataColumn[] { dani.Columns["Id"] };
-            return dani;
+            dane.PrimaryKey = new DataColumn[] { dane.Columns["Id"] };
+            return dane;
         }
         public static DataTable DajBazaId(string id, Infra.Bazy.DostepBd baza)
         {
             byte[] IdByte = Encoding.Unicode.GetBytes(id);
             IdByte = CryptoInit.crypto.Cipher(IdByte);
-            DataTable dani;
+            DataTable dane;
             // Unlike SzukajBaza, this passes the table name "Bazy" and returns a possibly empty
             // table instead of null.
-            dani = baza.PolDajDT_DA("select * from DataBases where Id=@0", "Bazy",
+            dane = baza.PolDajDT_DA("select * from DataBases where Id=@0", "Bazy",
                 Convert.ToBase64String(IdByte),
                 DbType.String, Convert.ToBase64String(IdByte).Length);
-            dani = DeszyfrujTabele(dani);
-            dani.PrimaryKey = new DataColumn[] { dani.Columns["Id"] };
-            return dani;
+            dane = DeszyfrujTabele(dane);
+            dane.PrimaryKey = new DataColumn[] { dane.Columns["Id"] };
+            return dane;
         }
 
         public void UsunBaza(Infra.Bazy.DostepBd baza)
@@ -861,12 +861,12 @@ namespace Infra.LoginManager
 
         public static DataTable DajBazaWszystkieId(Infra.Bazy.DostepBd baza)
         {
-            DataTable dani;
+            DataTable dane;
             // Only the Id column is read and deciphered, which avoids deciphering the connection
             // strings.
-            dani = DeszyfrujTabeleOkrojona(baza.PolDajDT_DA("select Id from DataBases", "Bazy"));
-            dani.PrimaryKey = new DataColumn[] { dani.Columns["Id"] };
-            return dani;
+            dane = DeszyfrujTabeleOkrojona(baza.PolDajDT_DA("select Id from DataBases", "Bazy"));
+            dane.PrimaryKey = new DataColumn[] { dane.Columns["Id"] };
+            return dane;
         }
     }
     /// <summary>

@@ -163,11 +163,11 @@ namespace Infra.LoginManager
         /// </summary>
         public void ImportUprawnien(string plik)
         {
-            DialogResult resultgo = Standardy.OknaDialogowe.TakNie("Czy tworzyć nieistniejące grupy?");
-            DialogResult resultai = Standardy.OknaDialogowe.TakNie("Czy uaktualniać istniejące grupy?");
+            DialogResult odpowiedzTworzyc = Standardy.OknaDialogowe.TakNie("Czy tworzyć nieistniejące grupy?");
+            DialogResult odpowiedzUaktualniac = Standardy.OknaDialogowe.TakNie("Czy uaktualniać istniejące grupy?");
             try
             {
-                ImportUprawnienInt(plik, resultgo == DialogResult.Yes, resultai == DialogResult.Yes);
+                ImportUprawnienInt(plik, odpowiedzTworzyc == DialogResult.Yes, odpowiedzUaktualniac == DialogResult.Yes);
                 Standardy.OknaDialogowe.AsteriskSzablon("Uprawnienia zostały zaimportowane. Proszę przejrzeć listę aktualnych uprawnień", "Uwaga.");
             }
             catch (Exception)
